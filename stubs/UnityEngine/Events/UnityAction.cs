@@ -1,0 +1,6 @@
+// Stand-in for UnityEngine.Events.UnityAction: a listener of a UnityEvent.
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+}

@@ -1,0 +1,70 @@
+// Stand-in for UnityEngine.Physics: ray casts against the world bounds of enabled colliders.
+
+namespace UnityEngine
+{
+	public static partial class Physics
+	{
+		public const int IgnoreRaycastLayer = 4;
+		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+		public const int AllLayers = ~0;
+
+		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			RaycastHit hit;
+			return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+		}
+
+		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			RaycastHit hit;
+			return Raycast(ray, out hit, maxDistance, layerMask);
+		}
+
+		// The nearest enabled collider, on an active object in the mask, whose world bounds the ray
+		// enters within maxDistance. Colliders around the ray's origin are not hit, as in Unity.
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = new RaycastHit();
+			bool found = false;
+			foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+			{
+				if (!collider.enabled || !collider.gameObject.activeInHierarchy || (layerMask & (1 << collider.gameObject.layer)) == 0)
+				{
+					continue;
+				}
+				Bounds b = collider.bounds;
+				float distance;
+				if (b.Contains(ray.origin) || !b.IntersectRay(ray, out distance) || distance > maxDistance || (found && distance >= hitInfo.distance))
+				{
+					continue;
+				}
+				Vector3 point = ray.GetPoint(distance);
+				hitInfo = new RaycastHit { point = point, distance = distance, collider = collider, normal = FaceNormal(b, point) };
+				found = true;
+			}
+			return found;
+		}
+
+		// The normal of the box face a point lies on.
+		private static Vector3 FaceNormal(Bounds b, Vector3 point)
+		{
+			Vector3 d = point - b.center;
+			Vector3 e = b.extents;
+			float nx = e.x > 0f ? Mathf.Abs(d.x) / e.x : 0f;
+			float ny = e.y > 0f ? Mathf.Abs(d.y) / e.y : 0f;
+			float nz = e.z > 0f ? Mathf.Abs(d.z) / e.z : 0f;
+			if (nx >= ny && nx >= nz)
+			{
+				return new Vector3(Mathf.Sign(d.x), 0f, 0f);
+			}
+			return ny >= nz ? new Vector3(0f, Mathf.Sign(d.y), 0f) : new Vector3(0f, 0f, Mathf.Sign(d.z));
+		}
+	}
+}

@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.Gizmos: editor drawing; the calls draw nothing.
+
+namespace UnityEngine
+{
+	public static partial class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static void DrawLine(Vector3 from, Vector3 to)
+		{
+		}
+
+		public static void DrawSphere(Vector3 center, float radius)
+		{
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Shader: a named shader; nothing is compiled or drawn.
+
+namespace UnityEngine
+{
+	public partial class Shader : Object
+	{
+		private Shader()
+		{
+		}
+
+		public static Shader Find(string name)
+		{
+			return new Shader { name = name };
+		}
+	}
+}
