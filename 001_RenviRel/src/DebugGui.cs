@@ -11,7 +11,7 @@ public class DebugGui : Manager<DebugGui>
     public Vector2 viewportPosition = new Vector2(.02f, .02f);
     public Vector2 viewportSize = new Vector2(1.0f, 1.0f);
     public float lineSpacing = 0.05f;
-    public GUIStyle style;
+    public GUIStyle style = new GUIStyle();
 
     private List<DebugGuiMessage> messages = new List<DebugGuiMessage>();
     private bool dumpMessages;

@@ -2,7 +2,6 @@ using System;
 using ZalvaTor.Core;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Menus;
-using RenviRel.Management.OCScene;
 using RenviRel.Management.Statistics;
 using RenviRel.Shop;
 using RenviRel.Management;
@@ -37,7 +36,7 @@ namespace RenviRel.Ads
         /// Casts the base singleton, so it throws if the registered base manager is another
         /// subclass.
         /// </summary>
-        public static new AdManager Instance { get { if (instance != null) return instance; else { instance = (AdManager)Patches.Core.Manager<Patches.Ads.AdManager>.Instance; return instance; } } }
+        public static new AdManager Instance { get { if (instance != null) return instance; else { instance = (AdManager)ZalvaTor.Core.Manager<Patches.Ads.AdManager>.Instance; return instance; } } }
 
         /// <summary>
         /// Static so only the first main menu ad per app session is skipped, even if this manager

@@ -136,7 +136,7 @@ namespace RenviRel.Ads
         {
             // Reset so the dialog appears only for the show that asked for it.
             showRewardReceivedDialog = false;
-            MessageBox.ShowRewardReceived(currencyType, rewardedAmount);
+            Management.OcMenuManager.ShowRewardReceived(currencyType, rewardedAmount);
         }
 
         private void AdAvailabilityResponse(bool isAvailable, FuseMisc.FuseError error)

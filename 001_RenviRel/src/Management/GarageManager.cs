@@ -264,7 +264,7 @@ namespace RenviRel.Management
             ShopProduct carShopProd = GetCarShopProduct(carSlot);
             if (carShopProd == null)
             {
-                Debug.LogWarning("Can't purchase CarSlot \"" + carSlot + "\" because the ShopProduct for its car with ID \"" + carSlot.Car.ID + "\" could not be found.");
+                Debug.LogWarning("Can't purchase CarSlot \"" + carSlot + "\" because the ShopProduct for its car with ID \"" + (carSlot != null && carSlot.Car != null ? carSlot.Car.ID : null) + "\" could not be found.");
                 return;
             }
             // The price is read before the confirmation and captured by the callback, so the

@@ -3,6 +3,7 @@ using ZalvaTor.Gui.Menus;
 using RenviRel.Gui.Components;
 using RenviRel.Gui.Menus;
 using RenviRel.Gui.Menus.MessageBox.Contents;
+using RenviRel.Gui.MessageBox;
 using RenviRel.Gui.Menus.Shop;
 using RenviRel.Shop;
 using UnityEngine;

@@ -49,6 +49,8 @@ namespace UnityEngine
 			Time.fixedDeltaTime = Time.step;
 			Input.Clear();
 			SetScreen(1280, 720);
+			ResetPhysicsAndMedia();
+			Social.Reset();
 			Log.Clear();
 		}
 

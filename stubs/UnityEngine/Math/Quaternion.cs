@@ -43,33 +43,44 @@ namespace UnityEngine
 		{
 			get
 			{
-				float m02 = 2f * (x * z + w * y);
-				float m22 = 1f - 2f * (x * x + y * y);
-				float m12 = 2f * (y * z - w * x);
-				float m10 = 2f * (x * y + w * z);
-				float m11 = 1f - 2f * (x * x + z * z);
-				float m00 = 1f - 2f * (y * y + z * z);
-				float m20 = 2f * (x * z - w * y);
+				// The rotation matrix times the squared norm, so that an unnormalized q gives the same angles.
+				double qx = x, qy = y, qz = z, qw = w;
+				double m02 = 2 * (qx * qz + qw * qy);
+				double m22 = qw * qw - qx * qx - qy * qy + qz * qz;
+				double m12 = 2 * (qy * qz - qw * qx);
+				double m10 = 2 * (qx * qy + qw * qz);
+				double m11 = qw * qw - qx * qx + qy * qy - qz * qz;
+				double m00 = qw * qw + qx * qx - qy * qy - qz * qz;
+				double m20 = 2 * (qx * qz - qw * qy);
 				double cosX = Math.Sqrt(m02 * m02 + m22 * m22);
-				float ex = (float)Math.Atan2(-m12, cosX);
-				float ey;
-				float ez;
-				if (cosX > 1E-05)
+				double ex = Math.Atan2(-m12, cosX);
+				double ey;
+				double ez;
+				// Looking straight up or down, only y + z (or y - z) is defined: z is taken as 0.
+				if (cosX > 1E-06)
 				{
-					ey = (float)Math.Atan2(m02, m22);
-					ez = (float)Math.Atan2(m10, m11);
+					ey = Math.Atan2(m02, m22);
+					ez = Math.Atan2(m10, m11);
 				}
 				else
 				{
-					ey = (float)Math.Atan2(-m20, m00);
-					ez = 0f;
+					ey = Math.Atan2(-m20, m00);
+					ez = 0;
 				}
-				return new Vector3(Mathf.Repeat(ex * Mathf.Rad2Deg, 360f), Mathf.Repeat(ey * Mathf.Rad2Deg, 360f), Mathf.Repeat(ez * Mathf.Rad2Deg, 360f));
+				return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
 			}
 			set
 			{
 				this = Euler(value);
 			}
+		}
+
+		// Radians to degrees in 0..360 (360 excluded).
+		private static float Degrees(double radians)
+		{
+			double d = radians * 180.0 / Math.PI;
+			float f = (float)(d - Math.Floor(d / 360.0) * 360.0);
+			return f >= 360f ? 0f : f;
 		}
 
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)

@@ -1,5 +1,5 @@
-// Host surface for the physics stand-in: the host (a test or the runner) delivers collisions,
-// joint breaks and wheel ground contact, since nothing is simulated.
+// Stand-in for what Unity's physics engine delivers: since nothing is simulated, the host (a test
+// or the runner) delivers collisions, joint breaks and wheel ground contact.
 using System;
 
 namespace UnityEngine
@@ -38,6 +38,14 @@ namespace UnityEngine
 		public static void SetGrounded(WheelCollider wheel, bool grounded)
 		{
 			wheel.grounded = grounded;
+		}
+
+		// For Host.Reset: the engine-wide values of physics, sound and the immediate-mode GUI.
+		internal static void ResetPhysicsAndMedia()
+		{
+			Physics.gravity = new Vector3(0f, -9.81f, 0f);
+			AudioListener.volume = 1f;
+			GUI.pendingClicks.Clear();
 		}
 
 		private static Collision MakeCollision(Collider self, Collider other, Vector3 relativeVelocity, Vector3 point, Vector3 normal)

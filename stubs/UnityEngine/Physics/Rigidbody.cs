@@ -8,11 +8,8 @@ namespace UnityEngine
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 		public float mass { get; set; } = 1f;
-		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
 		public Vector3 centerOfMass { get; set; }
 		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
 
 		public Vector3 worldCenterOfMass
 		{

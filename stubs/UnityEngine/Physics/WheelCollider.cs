@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
-		public float suspensionDistance { get; set; } = 0.3f;
 		public float motorTorque { get; set; }
 		public float brakeTorque { get; set; }
 		public float steerAngle { get; set; }

@@ -1,10 +1,11 @@
 // Stand-in for UnityEngine.AudioSource: plays nothing; isPlaying is true from Play to Stop.
+using System;
 
 namespace UnityEngine
 {
 	public partial class AudioSource : Behaviour
 	{
-		private bool playing;
+		[NonSerialized] private bool playing;
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;

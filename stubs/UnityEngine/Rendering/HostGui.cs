@@ -1,4 +1,4 @@
-// Host surface for the immediate-mode GUI stand-in: queues clicks on GUI.Button labels.
+// Stand-in for the player's clicks on immediate-mode GUI buttons: the host queues them by label.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,11 +1,12 @@
 // Stand-in for UnityEngine.MeshFilter: the mesh of a renderer. Reading mesh gives this filter its
 // own copy of the shared mesh the first time, as in Unity.
+using System;
 
 namespace UnityEngine
 {
 	public partial class MeshFilter : Component
 	{
-		private Mesh instance;
+		[NonSerialized] private Mesh instance;
 
 		public Mesh sharedMesh { get; set; }
 

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Renderer: draws nothing; holds enabled, materials and world bounds.
 // Reading material gives this renderer its own copy of the shared one, as in Unity.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +8,7 @@ namespace UnityEngine
 	public partial class Renderer : Component
 	{
 		private Material[] m_Materials = new Material[0];
-		private List<Material> instances = new List<Material>();
+		[NonSerialized] private List<Material> instances = new List<Material>();
 
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }

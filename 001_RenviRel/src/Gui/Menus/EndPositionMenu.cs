@@ -2,7 +2,6 @@ using ZalvaTor.Core;
 using ZalvaTor.Gameplay.GameMode;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Menus;
-using RenviRel.Gameplay.Cars;
 using RenviRel.Gameplay.GameModes.Derby;
 using UnityEngine;
 

@@ -102,7 +102,7 @@ namespace RenviRel.Gui.Menus
         /// </summary>
         protected T SafeActivateMenu<T>() where T : Menu
         {
-            var messageBox = Manager<MenuManager>.Instance.ActiveMenu as MessageBox;
+            var messageBox = Manager<MenuManager>.Instance.ActiveMenu as RenviRel.Gui.MessageBox.MessageBox;
             if (messageBox != null)
             {
                 messageBox.Close();

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ZalvaTor.Gameplay.GameMode;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Menus;
-using ZalvaTor.Localization;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using UnityEngine;
 using RenviRel.Gameplay.GameModes.Derby;

@@ -82,7 +82,7 @@ namespace RenviRel.Gui.Menus
             base.Update();
 
             // Return to the main menu when the back key is pressed
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Escape))
             {
                 AwesomeCore awesomeCore = AwesomeCore.Instance;
                 awesomeCore.LoadMainMenu();

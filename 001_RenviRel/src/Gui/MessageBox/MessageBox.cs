@@ -1,6 +1,7 @@
 using ZalvaTor.Core;
 using ZalvaTor.Gui;
 using RenviRel.Gui.Menus.MessageBox.Contents;
+using RenviRel.Shop;
 using UnityEngine;
 using ZalvaTor.Gui.Menus;
 
@@ -8,12 +9,36 @@ namespace RenviRel.Gui.MessageBox
 {
 	public class MessageBox : Menu
 	{
+		/// <summary>
+		/// In the order of DefaultMessageBoxContent.MessageBoxOptions, which the text is shown with.
+		/// </summary>
+		public enum MessageBoxOptions
+		{
+			Ok,
+			YesNo
+		}
+
 		public Transform ContentRoot;
+		public TextMesh TitleText;
 
 		public DefaultMessageBoxContent DefaultContent;
 		public RewardReceivedMessageBoxContent RewardReceivedContent;
 
 		public MessageBoxContent MessageBoxContent { get; private set; }
+
+		public bool ShowTitle
+		{
+			set { TitleText.gameObject.SetActive(value); }
+		}
+
+		/// <summary>
+		/// The Yes button of the text content shown, so the handlers go with that content.
+		/// </summary>
+		public event MessageBoxContent.ButtonClickedHandler OnYesClicked
+		{
+			add { ((DefaultMessageBoxContent)MessageBoxContent).OnYesClicked += value; }
+			remove { ((DefaultMessageBoxContent)MessageBoxContent).OnYesClicked -= value; }
+		}
 		
 		static MessageBox instance;
 		public static MessageBox Instance
@@ -31,15 +56,14 @@ namespace RenviRel.Gui.MessageBox
 		}
 
 		/// <summary>
-		/// Any leftover content is destroyed without a closed event, and the static instance is
-		/// cleared.
+		/// Any leftover content is destroyed without a closed event, and the stacked box becomes
+		/// the static instance.
 		/// </summary>
 		public override void OnStacked()
 		{
 			DestroyContent(false);
 
-			if (instance == this)
-				instance = null;
+			instance = this;
 		}
 
 		/// <summary>
@@ -88,12 +112,35 @@ namespace RenviRel.Gui.MessageBox
 			return box.SetContent(contentPrefab);
 		}
 
-		public static DefaultMessageBoxContent Show(string text, DefaultMessageBoxContent.MessageBoxOptions options)
+		public static MessageBox Show(string text)
 		{
-			// Needs Instance to be set already, because DefaultContent is read from it before the
-			// box is shown.
-			var content = MessageBox.Show(Instance.DefaultContent);
-			content.Show(text, options);
+			return Show(text, MessageBoxOptions.Ok);
+		}
+
+		public static MessageBox Show(string text, MessageBoxOptions options)
+		{
+			return Show(null, text, options);
+		}
+
+		/// <summary>
+		/// A null title hides the title.
+		/// </summary>
+		public static MessageBox Show(string title, string text, MessageBoxOptions options)
+		{
+			// DefaultContent is read from the box once it is shown, so the box exists.
+			MessageBox box = Show();
+			box.SetContent(box.DefaultContent).Show(text, (DefaultMessageBoxContent.MessageBoxOptions)options);
+			box.TitleText.text = title;
+			box.ShowTitle = title != null;
+			return box;
+		}
+
+		public static RewardReceivedMessageBoxContent ShowRewardReceived(CurrencyType currencyType, int rewardedAmount)
+		{
+			MessageBox box = Show();
+			RewardReceivedMessageBoxContent content = box.SetContent(box.RewardReceivedContent);
+			content.SetRewardedAmount(currencyType, rewardedAmount);
+			box.ShowTitle = false;
 			return content;
 		}
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using ZalvaTor.Core.Managers;
+using ZalvaTor.Core;
 using RenviRel.Management.Statistics;
 using RenviRel.Shop;
-using UnityCore.DirectoryLookup;
-using UnityCore.Helpers;
 using UnityEngine;
 
 namespace RenviRel.Management.Settings

@@ -3,12 +3,13 @@ using ZalvaTor.Core;
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Hud;
+using ZalvaTor.Gui.Menus;
 using UnityEngine;
 
 namespace ZalvaTor.Gui.Menu
 {
 	// A menu that pauses the game.
-	public class PauseMenu : global::ZalvaTor.Gui.Menu.Menu
+	public class PauseMenu : global::ZalvaTor.Gui.Menus.Menu
 	{
 		public Button buttonResume;
 		public Button buttonRestart;

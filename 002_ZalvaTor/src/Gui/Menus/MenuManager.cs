@@ -4,6 +4,7 @@ using UnityEngine;
 using ZalvaTor.Core;
 using ZalvaTor.Gui.Menus;
 using ZalvaTor.Gui.Menus.Transitions;
+using AeDebug = Patches.Tools.Debug;
 
 namespace ZalvaTor.Gui.Menus
 {

@@ -2,6 +2,7 @@ using System;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Menus;
 using RenviRel.Gameplay.Boosts;
+using RenviRel.Gui.Menus.MessageBox.Contents;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -7,12 +7,13 @@ using RenviRel.Gameplay.Boosts;
 using RenviRel.Management;
 using RenviRel.Management.CarManagement;
 using RenviRel.Management.Statistics;
-using RenviRel.Patches.Ads;
+using Patches.Ads;
 using RenviRel.Shop;
 using UnityEngine;
 
 namespace RenviRel.Gui.Menus.BoostShop
 {
+    using MessageBox = RenviRel.Gui.MessageBox.MessageBox;
     /// <summary>
     /// Lets the player buy boosts with VC, refund them by tapping a filled slot, or win one through
     /// a rewarded ad before starting a run.

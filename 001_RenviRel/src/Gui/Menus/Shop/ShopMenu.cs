@@ -10,6 +10,7 @@ using Patches.Billing;
 
 namespace RenviRel.Gui.Menus.Shop
 {
+    using MessageBox = RenviRel.Gui.MessageBox.MessageBox;
     /// <summary>
     /// Shop that is opened when the shop button is clicked.
     /// </summary>

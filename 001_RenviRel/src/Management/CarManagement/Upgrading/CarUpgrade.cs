@@ -1,4 +1,3 @@
-using ZalvaTor.Gui.HUD;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Configurating;
 using RenviRel.Shop;
 using UnityEngine;

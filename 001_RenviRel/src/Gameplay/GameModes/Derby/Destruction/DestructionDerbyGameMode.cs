@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ZalvaTor.Core;
 using ZalvaTor.Gui.Hud;
-using ZalvaTor.Gui.Parts;
 using ZalvaTor.Props.Vehicles.BaseVehicle.Components;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Configurating;

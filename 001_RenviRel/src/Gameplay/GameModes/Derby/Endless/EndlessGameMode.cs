@@ -16,6 +16,7 @@ using RenviRel.Cinematics;
 using RenviRel.Gameplay.GameModes.Derby.Destruction;
 using RenviRel.Gameplay.GameModes.Derby.Endless.Multipliers;
 using RenviRel.Gameplay.Missions;
+using RenviRel.Gui.Hud.Parts;
 using RenviRel.Gui.Menus;
 using RenviRel.Gui.Menus.GameModes.Endless;
 using RenviRel.Social;
@@ -137,7 +138,7 @@ namespace RenviRel.Gameplay.GameModes.Derby.Endless
 				StartEndless();
 			else
 			{
-				AwesomeCore.IsPaused = true;
+				AwesomeCore.Instance.IsPaused = true;
 				EndlessTutorialMenu menu = Manager<MenuManager>.Instance.ActivateMenu<EndlessTutorialMenu>();
 				menu.OnClosed += OnTutorialMenuClosed;
 			}
@@ -145,7 +146,7 @@ namespace RenviRel.Gameplay.GameModes.Derby.Endless
 
 		void OnTutorialMenuClosed ()
 		{
-			AwesomeCore.IsPaused = false;
+			AwesomeCore.Instance.IsPaused = false;
 			TutorialCompleted = true;
 			StartEndless();
 		}

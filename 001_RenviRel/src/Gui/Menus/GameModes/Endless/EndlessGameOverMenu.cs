@@ -8,7 +8,6 @@ using RenviRel.Gui.Menus.Garage;
 using RenviRel.Management;
 using RenviRel.Social;
 using RenviRel.Social.Services;
-using RenviRel.Utilities;
 using UnityEngine;
 
 namespace RenviRel.Gui.Menus.GameModes.Endless

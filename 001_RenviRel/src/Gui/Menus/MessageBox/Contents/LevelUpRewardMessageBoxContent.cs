@@ -3,7 +3,6 @@ using RenviRel.Shop.Gui;
 using UnityEngine;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Menus;
-using ZalvaTor.Gui.Components.Animation;
 using UnityEngine.UI;
 
 namespace RenviRel.Gui.Menus.MessageBox.Contents

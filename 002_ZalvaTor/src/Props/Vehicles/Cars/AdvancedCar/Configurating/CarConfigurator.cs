@@ -19,14 +19,20 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Configurating
 		// Adds what the levels give to the car; done once, when the car is spawned.
 		public void ApplyUpgrades()
 		{
+			ApplyUpgrades(UpgradeLevels);
+		}
+
+		// Adds what the given levels give to the car (the installed upgrades, or a boost's).
+		public void ApplyUpgrades(UpgradeLevels levels)
+		{
 			AdvancedCar car = GetComponent<AdvancedCar>();
 
-			car.VehicleDamage.MaxArmor += UpgradeLevels.Armor * ArmorPerLevel;
-			car.BrakeTorque += UpgradeLevels.Brakes * BrakeTorquePerLevel;
-			car.MotorTorque += UpgradeLevels.Engine * MotorTorquePerLevel;
+			car.VehicleDamage.MaxArmor += levels.Armor * ArmorPerLevel;
+			car.BrakeTorque += levels.Brakes * BrakeTorquePerLevel;
+			car.MotorTorque += levels.Engine * MotorTorquePerLevel;
 			foreach (WheelData wheel in car.WheelData)
 			{
-				wheel.Part.MaxHealth += UpgradeLevels.Wheels * WheelHealthPerLevel;
+				wheel.Part.MaxHealth += levels.Wheels * WheelHealthPerLevel;
 			}
 		}
 	}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace RenviRel.Gameplay.Boosts
+{
+	public class CarBoostDatabase : ScriptableObject
+	{
+		public List<CarBoost> Boosts;
+	}
+}

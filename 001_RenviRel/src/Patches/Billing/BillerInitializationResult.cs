@@ -1,0 +1,8 @@
+namespace Patches.Billing
+{
+	public enum BillerInitializationResult
+	{
+		Ready,
+		NotSupported
+	}
+}

@@ -1,0 +1,7 @@
+namespace Patches.Billing
+{
+	public enum PurchaseFailureReason
+	{
+		Unknown
+	}
+}
