@@ -48,6 +48,7 @@ namespace UnityEngine
 			Time.timeScale = 1f;
 			Time.fixedDeltaTime = Time.step;
 			Input.Clear();
+			SetAcceleration(Vector3.zero);
 			SetScreen(1280, 720);
 			ResetPhysicsAndMedia();
 			Social.Reset();

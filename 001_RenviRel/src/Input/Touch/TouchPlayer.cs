@@ -77,6 +77,7 @@ namespace RenviRel.Input.Touch
 			car.SteerInput = steer;
 			car.MotorInput = motor;
 			car.BrakeInput = brake;
+			car.NitroInput = hud.ButtonNitro.IsDown;
 		}
 
 		/// <summary>

@@ -182,9 +182,9 @@ namespace RenviRel.Gui.Hud.Parts
 		string FormatLapTime(float seconds)
 		{
 			var span = TimeSpan.FromSeconds(seconds);
-			// Minutes wrap at 60 and milliseconds print as up to three digits; for example, 75.25
+			// Minutes wrap at 60 and milliseconds print as three digits; for example, 75.25
 			// s gives "01:15.250".
-			return string.Format("{0:00}:{1:00}.{2:00}", span.Minutes, span.Seconds, span.Milliseconds);
+			return string.Format("{0:00}:{1:00}.{2:000}", span.Minutes, span.Seconds, span.Milliseconds);
 		}
 
 		public void FadeInLapTime(float seconds)

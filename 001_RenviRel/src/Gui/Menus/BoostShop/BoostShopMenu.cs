@@ -177,17 +177,15 @@ namespace RenviRel.Gui.Menus.BoostShop
             Vector3 size = comps[0].Bounds.size;
             float singleExtent = size.x;
             int count = comps.Length;
-            // Example: 3 items 1 unit wide with 0.1 spacing give extent 3.3, placed at x offsets
-            // -1.65, 0 and 1.65.
-            float extent = count * (singleExtent + spacing);
+            // Example: 3 items 1 unit wide with 0.1 spacing give extent 2.2, placed at x offsets
+            // -1.1, 0 and 1.1.
+            float extent = (count - 1) * (singleExtent + spacing);
             float halfExtent = extent / 2f;
             
             for (int i = 0; i < comps.Length; i++)
             {
                 GuiComponent component = comps[i];
-                // With a single item, count - 1 is 0 and the ratio is NaN, so that lone item's
-                // position becomes NaN.
-                float localX = Mathf.Lerp(-halfExtent, halfExtent, (float) i / (count - 1));
+                float localX = -halfExtent + i * (singleExtent + spacing);
                 Vector3 position = component.transform.position;
                 // Adds to the world x, so it relies on each item having been placed at the root's
                 // origin first.
@@ -337,9 +335,7 @@ namespace RenviRel.Gui.Menus.BoostShop
                 // Or clear the display.
                 else
                 {
-                    // Clears only the icon; the slot keeps its old CarBoost, so deleting or
-                    // finding by that slot can still match a removed boost.
-                    slotDisplay.SpriteRendererIcon.sprite = null;
+                    slotDisplay.SetCarBoost(null);
                 }
             }
         }

@@ -56,7 +56,7 @@ namespace RenviRel.Gui.Menus.BoostShop
 
         public void SetCarBoost(CarBoost boost)
         {
-            SpriteRendererIcon.sprite = boost.Icon;
+            SpriteRendererIcon.sprite = boost != null ? boost.Icon : null;
             CarBoost = boost;
         }
 

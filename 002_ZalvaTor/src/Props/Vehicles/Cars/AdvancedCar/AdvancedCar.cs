@@ -28,6 +28,10 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar
 		// Nitro time used so far, out of NitroTimeMax.
 		public float NitroTime;
 		public float NitroTimeMax = 5.0f;
+		public float NitroAcceleration = 10.0f;
+
+		// Nitro is burnt while this is on and nitro time is left.
+		public bool NitroInput { get; set; }
 
 		// Throttle, -1 to 1; negative drives backwards.
 		public float MotorInput { get; set; }
@@ -103,6 +107,11 @@ namespace ZalvaTor.Props.Vehicles.Cars.AdvancedCar
 				{
 					wheel.steerAngle = SteerInputAngle;
 				}
+			}
+			if (NitroInput && HasNitro && NitroTime < NitroTimeMax)
+			{
+				NitroTime += Time.fixedDeltaTime;
+				rigidbody.AddForce(transform.forward * NitroAcceleration, ForceMode.Acceleration);
 			}
 		}
 	}

@@ -51,13 +51,14 @@ namespace RenviRel.AI.Agents.Derby.Endless.States
 
                 if (!isObjectInWay)
                 {
-                    // Accumulates only while clear; it is never reset, so after the first 0.2 s
-                    // every later avoidance ends on the first clear frame.
+                    // Accumulates only while clear; reset when the avoidance ends, so each one
+                    // lasts 0.2 s past the clear way.
                     extendedAvoidTime += Time.deltaTime;
                     if (extendedAvoidTime > 0.2f)
                     {
                         extendedAvoidEnabled = false;
                         avoidSteerInput = 0;
+                        extendedAvoidTime = 0f;
                     }
                 }
             }
