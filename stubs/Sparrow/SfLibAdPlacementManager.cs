@@ -48,6 +48,7 @@ public static partial class SfLibAdPlacementManager
 			return;
 
 		SfLibAdPlacement p = placements[placementId];
+		showing = placementId;
 		integration.showAd(placementId, p.adType, p.rewards, p.customRewards, p.vgUid, p.vgAmount);
 	}
 

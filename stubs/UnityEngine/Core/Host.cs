@@ -130,6 +130,7 @@ namespace UnityEngine
 				}
 			}
 			SendToStarted("LateUpdate");
+			GUI.Drawn.Clear();
 			SendToStarted("OnGUI");
 			DestroyDue();
 			LoadPendingLevel();

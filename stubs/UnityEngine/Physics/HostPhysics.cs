@@ -46,6 +46,7 @@ namespace UnityEngine
 			Physics.gravity = new Vector3(0f, -9.81f, 0f);
 			AudioListener.volume = 1f;
 			GUI.pendingClicks.Clear();
+			GUI.Drawn.Clear();
 		}
 
 		private static Collision MakeCollision(Collider self, Collider other, Vector3 relativeVelocity, Vector3 point, Vector3 normal)

@@ -1,0 +1,338 @@
+using System.Collections.Generic;
+using Patches.Billing;
+using RenviRel.AI;
+using RenviRel.Ads;
+using RenviRel.Analytics;
+using RenviRel.Analytics.Integrations;
+using RenviRel.Billing.Billers.Prime31;
+using RenviRel.Cinematics;
+using RenviRel.Gui.Components;
+using RenviRel.Gui.Components.TouchInputModeSelector;
+using RenviRel.Gui.Hud.Components;
+using RenviRel.Gui.Hud.Parts;
+using RenviRel.Gui.Menus;
+using RenviRel.Gui.Menus.BoostShop;
+using RenviRel.Gui.Menus.Garage;
+using RenviRel.Gui.Menus.GameModes.Endless;
+using RenviRel.Gui.Menus.MessageBox.Contents;
+using RenviRel.Gui.Menus.Shop;
+using RenviRel.Gui.Menus.StartupMessage;
+using RenviRel.Input.Touch;
+using RenviRel.Management;
+using RenviRel.Management.Settings;
+using RenviRel.Management.Statistics;
+using RenviRel.Shop;
+using RenviRel.Social;
+using RenviRel.Social.Services;
+using UnityEngine;
+using UnityEngine.UI;
+using ZalvaTor.Audio;
+using ZalvaTor.Camera;
+using ZalvaTor.Core;
+using ZalvaTor.Core.Managers;
+using ZalvaTor.Gameplay.GameMode;
+using ZalvaTor.Gameplay.Mission;
+using ZalvaTor.Gui;
+using ZalvaTor.Gui.Components;
+using ZalvaTor.Gui.Hud;
+using ZalvaTor.Gui.Hud.Parts;
+using ZalvaTor.Gui.Menu;
+using ZalvaTor.Gui.Menus;
+using Button = ZalvaTor.Gui.Components.Button;
+using Camera = UnityEngine.Camera;
+using MessageBox = RenviRel.Gui.MessageBox.MessageBox;
+
+namespace Player
+{
+	/// <summary>
+	/// The scenes the game loads, built in code: "Startup" (the startup message, then "MainMenu"),
+	/// "MainMenu" (the menus over the preview mission), the level "TheCity" and the loading scenes
+	/// that lead to them. The persistent managers are made by the first scene that finds them missing.
+	/// </summary>
+	public static class Scenes
+	{
+		public const string First = "Startup";
+
+		private static StartupMessageMenu startupMenu;
+		private static MenuDatabase menus;
+		private static PauseMenu pauseMenu;
+		private static List<HudPart> hudParts;
+		private static PlayerProfileBar profileBar;
+		private static UpgradeInstalledNotifier notifier;
+		private static BuyConfirmationMessageBoxContent buyConfirmation;
+		private static RewardReceivedMessageBoxContent rewardReceived;
+		private static LevelUpRewardMessageBoxContent levelUpReward;
+		private static GameService[] gameServices;
+		private static AnalyticsIntegration analytics;
+
+		/// <summary>
+		/// Makes the data and prefabs and registers the scenes with the host (after Host.Reset).
+		/// </summary>
+		public static void Register()
+		{
+			Data.Load();
+			Prefabs();
+			Host.RegisterScene("Startup", Startup);
+			Host.RegisterScene("MainMenu", MainMenu);
+			Host.RegisterScene("TheCity", TheCity);
+			Host.RegisterScene("LoadingMainMenu", () => Application.LoadLevel("MainMenu"));
+			Host.RegisterScene("LoadingTheCity", () => Application.LoadLevel("TheCity"));
+		}
+
+		/// <summary>
+		/// Registers the scenes, loads the first one and runs its first frame.
+		/// </summary>
+		public static void Start()
+		{
+			Register();
+			Host.LoadScene(First);
+			Host.Frame();
+		}
+
+		private static void Startup()
+		{
+			Core();
+			Build.Object<MenuManager>("MenuManager", m =>
+			{
+				m.MenuDatabase = ScriptableObject.CreateInstance<MenuDatabase>();
+				m.MenuDatabase.Menus.Add(startupMenu);
+			});
+			Build.Object<StartupMessageManager>("StartupMessageManager");
+		}
+
+		private static void MainMenu()
+		{
+			Core();
+			Arena(false);
+			Build.Object<MainMenuManager>("MainMenuManager", m =>
+			{
+				m.Mission = Data.Preview;
+				m.MusicSource = Build.Child<AudioSource>(m.gameObject, "Music");
+			});
+		}
+
+		private static void TheCity()
+		{
+			Core();
+			Arena(true);
+			Build.Object<Cutscene>("SpawnOpponentCutscene");
+			Build.Object<Cutscene>("OpponentDestroyedCutscene");
+		}
+
+		private static void Core()
+		{
+			Build.Object<AwesomeCore>("AwesomeCore", null, Build.GuiOrigin);
+			if (GuiManager.Instance == null)
+			{
+				Build.Object<GuiManager>("GuiManager", gui =>
+				{
+					gui.GuiLayer = Build.GuiLayer;
+					gui.GuiCamera = Build.Child<Camera>(gui.gameObject, "GuiCamera");
+					gui.GuiCamera.orthographic = true;
+					gui.UiRoot = Build.Child<UiRoot>(gui.gameObject, "UiRoot");
+					gui.UiRoot.Root = gui.UiRoot.gameObject.AddComponent<RectTransform>();
+					gui.UiRoot.MenuRoot = Build.Child<RectTransform>(gui.UiRoot.gameObject, "MenuRoot");
+					gui.UiRoot.Camera = Build.Child<Camera>(gui.gameObject, "UiCamera");
+				}, Build.GuiOrigin);
+			}
+			if (Sparrow.GetInstance() == null)
+			{
+				Build.Object<Sparrow>("Sparrow", s => s.developmentMode = true);
+			}
+			if (SettingsManager.Instance == null)
+			{
+				Build.Object<SettingsManager>("SettingsManager", s =>
+				{
+					s.SettingsDatabase = s.gameObject.AddComponent<SettingsDatabase>();
+					s.SettingsDatabase.Settings = Data.Settings;
+				});
+			}
+			if (BillingManager.Instance == null)
+			{
+				Build.Object<BillingManager>("BillingManager", b =>
+				{
+					b.Billers = new Biller[] { b.gameObject.AddComponent<Prime31GoogleBiller>() };
+					b.StoreProducts = Data.StoreProducts;
+				});
+			}
+			if (ShopManager.Instance == null)
+			{
+				Build.Object<ShopManager>("ShopManager", s =>
+				{
+					s.ProductDatabase = Data.CarProducts;
+					s.VirtualProductDatabase = Data.Products;
+					s.Currencies = Data.Currencies;
+				});
+			}
+			if (PlayerProfileManager.Instance == null)
+			{
+				Build.Object<PlayerProfileManager>("PlayerProfileManager", p =>
+				{
+					p.PlayerProfileBarPrefab = profileBar;
+					p.Levels = Data.Levels;
+				});
+			}
+			if (GarageManager.Instance == null)
+			{
+				Build.Object<GarageManager>("GarageManager", g =>
+				{
+					g.CarDatabase = Data.Cars;
+					g.CarUpgradeDatabase = Data.Upgrades;
+					g.CarBoostDatabase = Data.Boosts;
+					g.DefaultUnlockedCar = Data.Cars.Cars[0];
+				});
+			}
+			if (AIManager.Instance == null)
+			{
+				Build.Object<AIManager>("AIManager", a =>
+				{
+					a.DriverDatabase = Data.Drivers;
+					a.RaceCarAISettingsDatabase = Data.RaceSettings;
+				});
+			}
+			if (Manager<Patches.Ads.AdManager>.Instance == null)
+			{
+				Build.Object<AdManager>("AdManager");
+			}
+			if (AnalyticsManager.Instance == null)
+			{
+				Build.Object<AnalyticsManager>("AnalyticsManager", a => a.AnalyticsIntegrationPrefab = analytics);
+			}
+			if (GameServiceManager.Instance == null)
+			{
+				Build.Object<GameServiceManager>("GameServiceManager", g => g.GameServicePrefabs = gameServices);
+			}
+			if (AudioManager.Instance == null)
+			{
+				Build.Object<AudioManager>("AudioManager");
+			}
+		}
+
+		// What the main menu and the level share: the menus, the mission and its game mode, the
+		// HUD, the world and its camera.
+		private static void Arena(bool level)
+		{
+			Build.Object<OcMenuManager>("MenuManager", m =>
+			{
+				m.MenuDatabase = menus;
+				m.PauseMenu = pauseMenu;
+				m.UpgradeInstallerNotifier = notifier;
+				m.BuyConfirmationContent = buyConfirmation;
+				m.RewardReceivedContent = rewardReceived;
+				m.LevelUpRewardContent = levelUpReward;
+			});
+			Build.Object<OcMissionManager>("MissionManager");
+			Build.Object<GameModeManager>("GameModeManager");
+			Build.Object<HudManager>("HudManager", h => h.HudPartPrefabs = hudParts, Build.GuiOrigin);
+			Camera main = Build.Object<Camera>("MainCamera", c => c.gameObject.tag = "MainCamera");
+			main.gameObject.AddComponent<FovTuner>();
+			Build.Object<CameraManager>("CameraManager", c => c.CameraInterface = main.gameObject.AddComponent<CameraInterface>());
+			Build.Object<WorldManager>("WorldManager", w =>
+			{
+				GameObject ground = Build.Child(w.gameObject, "Ground");
+				ground.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(100f, 1f, 100f)) };
+				w.Ground = ground.AddComponent<MeshRenderer>();
+				if (level)
+				{
+					w.MainPlayer = w.gameObject.AddComponent<TouchPlayer>();
+				}
+			});
+		}
+
+		private static void Prefabs()
+		{
+			startupMenu = Build.Prefab<StartupMessageMenu>("StartupMessageMenu");
+			pauseMenu = Build.Prefab<PauseMenu>("PauseMenu");
+			profileBar = Build.Prefab<PlayerProfileBar>("PlayerProfileBar", null, true);
+			notifier = Build.Prefab<UpgradeInstalledNotifier>("UpgradeInstalledNotifier", null, true);
+			buyConfirmation = Build.Prefab<BuyConfirmationMessageBoxContent>("BuyConfirmation");
+			rewardReceived = Build.Prefab<RewardReceivedMessageBoxContent>("RewardReceived");
+			levelUpReward = Build.Prefab<LevelUpRewardMessageBoxContent>("LevelUpReward");
+			analytics = Host.Prefab("GameAnalytics").AddComponent<GameAnalyticsIntegration>();
+			gameServices = new GameService[]
+			{
+				Service<GameCenterGameService>("Game Center"), Service<GameCircleGameService>("GameCircle"), Service<GooglePlayGameService>("Google Play Games")
+			};
+
+			menus = ScriptableObject.CreateInstance<MenuDatabase>();
+			menus.Menus.AddRange(new Menu[]
+			{
+				MainMenuPrefab(), MissionSelectPrefab(), CarSelectionPrefab(), Build.Prefab<CarUpgradeMenu>("CarUpgradeMenu"),
+				BoostShopPrefab(), ShopPrefab(), MessageBoxPrefab(), pauseMenu,
+				Build.Prefab<GameOverCauseMenu>("GameOverCauseMenu", m => m.CauseRearWheelsGone = Label(m.gameObject, "CauseRearWheelsGone", "Disqualified: both rear wheels lost", false)),
+				Build.Prefab<EndPositionMenu>("EndPositionMenu", m => m.EndPositionSprites = Sprites("1st", "2nd", "3rd", "4th", "5th", "6th")),
+				Build.Prefab<GeneralGameOverMenu>("GeneralGameOverMenu"),
+				Build.Prefab<CutsceneControlMenu>("CutsceneControlMenu"),
+				Build.Prefab<EndlessTutorialMenu>("EndlessTutorialMenu"),
+				Build.Prefab<EndlessWaveResultMenu>("EndlessWaveResultMenu"),
+				Build.Prefab<EndlessGameOverMenu>("EndlessGameOverMenu")
+			});
+			((GeneralGameOverMenu)menus.Menus[10]).RankingsRoot.childrenSpacing = new Vector3(0f, -0.5f, 0f);
+
+			hudParts = new List<HudPart> { CarHudPrefab(), DerbyHudPrefab(), Build.Prefab<MessageHudPart>("MessageHud") };
+			hudParts.Add(Build.Prefab<CountdownHudPart>("CountdownHud", c =>
+			{
+				c.CountSprites = Sprites("1", "2", "3");
+				c.SpriteGo = Data.Sprite("GO!");
+			}));
+			foreach (HudPart part in hudParts)
+			{
+				part.transform.position = new Vector3(0f, 0f, 6f);
+			}
+		}
+
+		private static GameService Service<T>(string screenName) where T : GameService
+		{
+			T service = Host.Prefab(screenName).AddComponent<T>();
+			service.ScreenName = screenName;
+			service.Icon = Data.Sprite(screenName);
+			return service;
+		}
+
+		private static Sprite[] Sprites(params string[] names)
+		{
+			return System.Array.ConvertAll(names, Data.Sprite);
+		}
+
+		private static Transform Label(GameObject parent, string name, string text, bool active)
+		{
+			TextMesh label = Build.Child<TextMesh>(parent, name);
+			label.text = text;
+			label.gameObject.SetActive(active);
+			return label.transform;
+		}
+
+		private static void Under(Component root, params Component[] items)
+		{
+			foreach (Component item in items)
+			{
+				item.transform.parent = root.transform;
+			}
+		}
+
+		// The main menu, with the touch mode selector and the button that toggles it (the call the
+		// editor wires into a uGUI button's onClick).
+		private static OcMainMenu MainMenuPrefab()
+		{
+			return Build.Prefab<OcMainMenu>("OcMainMenu", m =>
+			{
+				m.EndlessMission = Data.Endless;
+				TouchInputModeSelector selector = Build.Child<TouchInputModeSelector>(m.gameObject, "TouchInputModeSelector", new Vector3(7.2f, -4.2f, 0f));
+				selector.OptionsRoot = Build.Child(selector.gameObject, "Options").transform;
+				foreach (TouchInputMode mode in System.Enum.GetValues(typeof(TouchInputMode)))
+				{
+					TouchInputModeOption option = Build.Child<TouchInputModeOption>(selector.OptionsRoot.gameObject, mode.ToString());
+					option.InputMode = mode;
+					option.Button = (Button)Build.Child<Button>(selector.OptionsRoot.gameObject, "x").gameObject.GetComponent<Button>();
+					Object.DestroyImmediate(option.Button.gameObject);
+					option.Button = Build.Child<Button>(option.gameObject, mode + "Button");
+				}
+				NpButton toggle = Build.Child<NpButton>(m.gameObject, "ButtonTouchMode");
+				PersistentCall call = toggle.gameObject.AddComponent<PersistentCall>();
+				call.Button = toggle;
+				call.Target = selector;
+				call.Method = "Toggle";
+			});
+		}
+	}
+}
