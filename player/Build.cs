@@ -78,7 +78,7 @@ namespace Player
 		}
 
 		// A control: a sprite to see and a collider to touch, unless it only groups buttons.
-		private static Component Add(GameObject go, Type type)
+		public static Component Add(GameObject go, Type type)
 		{
 			Component c = go.AddComponent(type);
 			if (c is GuiComponent && !HasButtonField(type))

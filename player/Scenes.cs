@@ -261,13 +261,16 @@ namespace Player
 				BoostShopPrefab(), ShopPrefab(), MessageBoxPrefab(), pauseMenu,
 				Build.Prefab<GameOverCauseMenu>("GameOverCauseMenu", m => m.CauseRearWheelsGone = Label(m.gameObject, "CauseRearWheelsGone", "Disqualified: both rear wheels lost", false)),
 				Build.Prefab<EndPositionMenu>("EndPositionMenu", m => m.EndPositionSprites = Sprites("1st", "2nd", "3rd", "4th", "5th", "6th")),
-				Build.Prefab<GeneralGameOverMenu>("GeneralGameOverMenu"),
+				Build.Prefab<GeneralGameOverMenu>("GeneralGameOverMenu", m =>
+				{
+					m.RankingsRoot = Build.Child(m.gameObject, "RankingsRoot", new Vector3(0f, -1f, 0f)).AddComponent<GuiComponent>();
+					m.RankingsRoot.childrenSpacing = new Vector3(0f, -0.5f, 0f);
+				}),
 				Build.Prefab<CutsceneControlMenu>("CutsceneControlMenu"),
 				Build.Prefab<EndlessTutorialMenu>("EndlessTutorialMenu"),
 				Build.Prefab<EndlessWaveResultMenu>("EndlessWaveResultMenu"),
 				Build.Prefab<EndlessGameOverMenu>("EndlessGameOverMenu")
 			});
-			((GeneralGameOverMenu)menus.Menus[10]).RankingsRoot.childrenSpacing = new Vector3(0f, -0.5f, 0f);
 
 			hudParts = new List<HudPart> { CarHudPrefab(), DerbyHudPrefab(), Build.Prefab<MessageHudPart>("MessageHud") };
 			hudParts.Add(Build.Prefab<CountdownHudPart>("CountdownHud", c =>
@@ -323,16 +326,122 @@ namespace Player
 				{
 					TouchInputModeOption option = Build.Child<TouchInputModeOption>(selector.OptionsRoot.gameObject, mode.ToString());
 					option.InputMode = mode;
-					option.Button = (Button)Build.Child<Button>(selector.OptionsRoot.gameObject, "x").gameObject.GetComponent<Button>();
-					Object.DestroyImmediate(option.Button.gameObject);
-					option.Button = Build.Child<Button>(option.gameObject, mode + "Button");
+					option.Button = (Button)Build.Add(option.gameObject, typeof(Button));
+					option.SpriteRendererStatus = Build.Child<SpriteRenderer>(option.gameObject, "Status");
+					option.SpriteRendererStatus.sprite = Data.Sprite("selected");
 				}
-				NpButton toggle = Build.Child<NpButton>(m.gameObject, "ButtonTouchMode");
-				PersistentCall call = toggle.gameObject.AddComponent<PersistentCall>();
-				call.Button = toggle;
+				PersistentCall call = Build.Child<PersistentCall>(m.gameObject, "ButtonTouchMode");
+				call.Button = call.gameObject.AddComponent<NpButton>();
 				call.Target = selector;
 				call.Method = "Toggle";
 			});
+		}
+
+		// The career map: two groups of mission slots, the second open once the first is done.
+		private static MissionSelectMenu MissionSelectPrefab()
+		{
+			return Build.Prefab<MissionSelectMenu>("MissionSelectMenu", m =>
+			{
+				RectTransform root = Build.Child<RectTransform>(m.gameObject, "MissionSlotsRoot");
+				m.MissionSlotsRoot = root;
+				MissionSlotGroup first = Build.Child<MissionSlotGroup>(root.gameObject, "Rookies");
+				MissionSlotGroup second = Build.Child<MissionSlotGroup>(root.gameObject, "Pros");
+				second.PrecedingGroup = first;
+				for (int i = 0; i < Data.Career.Count; i++)
+				{
+					Build.Child<MissionSlot>((i < 2 ? first : second).gameObject, Data.Career[i].Name).Mission = Data.Career[i];
+				}
+				m.ScrollRect = Build.Child<MissionSelectScrollRect>(m.gameObject, "ScrollRect");
+				m.ScrollRect.content = root;
+			}, true);
+		}
+
+		private static CarSelectionMenu CarSelectionPrefab()
+		{
+			return Build.Prefab<CarSelectionMenu>("CarSelectionMenu", m =>
+			{
+				m.HeaderCareer = Build.Child<SpriteRenderer>(m.gameObject, "HeaderCareer", new Vector3(0f, 4.7f, 0f));
+				m.HeaderCareer.sprite = Data.Sprite("Career");
+				m.HeaderEndless = Build.Child<SpriteRenderer>(m.gameObject, "HeaderEndless", new Vector3(0f, 4.7f, 0f));
+				m.HeaderEndless.sprite = Data.Sprite("Endless");
+				m.Carousel = Build.Child<Carousel>(m.gameObject, "Carousel");
+				m.Carousel.PageIndicatorsRoot = Build.Child(m.gameObject, "PageIndicators", new Vector3(0f, -4.6f, 0f)).transform;
+				m.Carousel.IndicatorSpacing = new Vector3(1.1f, 0f, 0f);
+			});
+		}
+
+		private static BoostShopMenu BoostShopPrefab()
+		{
+			return Build.Prefab<BoostShopMenu>("BoostShopMenu", m => m.BoostDisplaySlotTitles = Sprites("Slot 1", "Slot 2", "Slot 3"));
+		}
+
+		// The shop: a box for each product on sale.
+		private static ShopMenu ShopPrefab()
+		{
+			return Build.Prefab<ShopMenu>("ShopMenu", m =>
+			{
+				m.BoxesRoot = Build.Child(m.gameObject, "BoxesRoot", new Vector3(0f, 3f, 0f)).transform;
+				for (int i = 0; i < Data.Products.Products.Count; i++)
+				{
+					ShopProductBox box = Build.Child<ShopProductBox>(m.BoxesRoot.gameObject, Data.Products.Products[i].ID, new Vector3(0f, -1.2f * i, 0f));
+					typeof(ShopProductBox).GetField("virtualProduct", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(box, Data.Products.Products[i]);
+					Build.Wire(box, 1);
+				}
+			});
+		}
+
+		// The message box, drawn in front of the menu it opens over.
+		private static MessageBox MessageBoxPrefab()
+		{
+			return Build.Prefab<MessageBox>("MessageBox", m =>
+			{
+				m.ContentRoot = Build.Child(m.gameObject, "ContentRoot", new Vector3(0f, 0f, -1f)).transform;
+				m.TitleText = Build.Child<TextMesh>(m.gameObject, "TitleText", new Vector3(0f, 4.8f, -1f));
+			});
+		}
+
+		// The driving controls, each under the root that the touch mode shows.
+		private static CarHudPart CarHudPrefab()
+		{
+			CarHudPart hud = Build.Prefab<CarHudPart>("CarHud");
+			Under(hud.SteeringButtonsRoot, hud.ButtonArrowLeft, hud.ButtonArrowRight);
+			Under(hud.AccelPedalsRoot, hud.ButtonPedalAccel, hud.ButtonPedalReverse);
+			Under(hud.AccelPedalsGyroRoot, hud.ButtonPedalAccelGyro, hud.ButtonPedalReverseGyro);
+			Under(hud.SteeringWheelRoot, hud.SteeringWheel);
+			Under(hud.NitroRoot, hud.ButtonNitro, hud.NitroRenderer);
+			DecelerationSlider brake = Build.Child<DecelerationSlider>(hud.gameObject, "SliderBrake", hud.SliderAccel.transform.localPosition + Vector3.right * 1.2f);
+			Build.Wire(brake, 1);
+			Under(hud.AccelSliderRoot, hud.SliderAccel, brake);
+			return hud;
+		}
+
+		private static DerbyHudPart DerbyHudPrefab()
+		{
+			DerbyHudPart hud = Build.Prefab<DerbyHudPart>("DerbyHud");
+			Under(hud.DestructionDetailsRoot, hud.TextDestructionPosition);
+			Under(hud.RaceDetailsRoot, hud.TextRaceLap, hud.TextRacePosition);
+			Under(hud.ScoreRoot, hud.TextScore, hud.TextScoreBuffer);
+			for (int i = 0; i < 3; i++)
+			{
+				Build.Child<SpriteRenderer>(hud.BoostBar.SlotsRoot.gameObject, "Slot" + (i + 1));
+			}
+			return hud;
+		}
+	}
+
+	/// <summary>
+	/// A call that the editor keeps in a uGUI button's onClick: a click sends the method to the
+	/// target.
+	/// </summary>
+	public class PersistentCall : MonoBehaviour
+	{
+		public UnityEngine.UI.Button Button;
+		public Component Target;
+		public string Method;
+
+		private void Awake()
+		{
+			Button.onClick.AddListener(() => Target.SendMessage(Method));
 		}
 	}
 }

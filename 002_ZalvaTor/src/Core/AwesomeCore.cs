@@ -26,25 +26,25 @@ namespace ZalvaTor.Core
 		}
 
 		/// <summary>
-		/// Gets the child of the core object named after the root, creating it when missing.
+		/// Gets the scene's root object named after the root, creating it when missing; like all
+		/// that a level holds, it goes with the level.
 		/// </summary>
 		public static Transform GetTransform(CoreTransforms root)
 		{
-			Transform core = Instance.transform;
 			string rootName = root.ToString();
-			Transform child = core.Find(rootName);
-			if (child == null)
+			GameObject rootObject = GameObject.Find(rootName);
+			if (rootObject == null)
 			{
-				child = new GameObject(rootName).transform;
-				child.parent = core;
+				rootObject = new GameObject(rootName);
 			}
-			return child;
+			return rootObject.transform;
 		}
 
-		// A level always starts running, even when it is left from a paused game.
+		// A level always starts running and with sound, even when it is left from the pause menu.
 		public void LoadLevel(string levelName)
 		{
 			IsPaused = false;
+			AudioListener.volume = 1f;
 			Application.LoadLevel(levelName);
 		}
 
