@@ -141,12 +141,12 @@ namespace ZalvaTor.Gui.Menus
 
             var oldMenu = ActiveMenu;
             MenuStack.Add( menu );
-            menu.OnStackedInternal();
 
             var transitionHandler = menu.TransitionHandler;
             // The new menu's transition starts before the old one is hidden, and the activated
             // event fires only after both have started.
             transitionHandler.StartTransition( true, false );
+            menu.OnStackedInternal();
 
             // The previous menu stays on the stack even when hidden; it is only hidden visually.
             if( oldMenu != null && menu.HidePreviousMenu )
@@ -374,7 +374,9 @@ namespace ZalvaTor.Gui.Menus
 
         private void OnMenuDestroyed( Menu menu )
         {
-            menuInstances.Remove( menu.GetType() );
+            // A destroyed old instance must not unregister a newer one of its type.
+            if( menuInstances.ContainsKey( menu.GetType() ) && menuInstances[menu.GetType()] == menu )
+                menuInstances.Remove( menu.GetType() );
         }
     }
 }
