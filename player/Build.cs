@@ -17,9 +17,6 @@ namespace Player
 	{
 		public static readonly int GuiLayer = LayerMask.NameToLayer("GUI");
 
-		// Where the GUI camera looks, well away from the level.
-		public static readonly Vector3 GuiOrigin = new Vector3(0f, -1000f, 0f);
-
 		private static readonly string[] guiSpaces = { "UnityEngine", "ZalvaTor.Gui", "ZalvaTor.Tools", "RenviRel.Gui", "RenviRel.Shop.Gui" };
 
 		/// <summary>

@@ -25,8 +25,9 @@ namespace Player
 	/// <summary>
 	/// The device's and the physics' part, one typed command at a time:
 	/// tap NAME | hold NAME SECONDS [DX DY] | back | wait SECONDS | crash A B SPEED | show | quit.
-	/// A NAME is a control's object name (or a uGUI button's label), NAME#2 the second of that
-	/// name as show lists them; "tap nothing" touches the screen where no control is.
+	/// A NAME is a control's object name (or a uGUI button's label, or the label of a button drawn
+	/// with OnGUI), NAME#2 the second of that name as show lists them; "tap nothing" touches the
+	/// screen where no control is.
 	/// </summary>
 	public static class Commands
 	{
@@ -92,11 +93,15 @@ namespace Player
 				Host.Run(0.04f);
 				return "";
 			}
-			if (control == null && name != "nothing")
+			if (control == null && GUI.Drawn.Contains(name))
 			{
 				Host.ClickGuiButton(name);
 				Host.Run(0.04f);
-				return "No control \"" + name + "\" on screen; clicked the OnGUI button of that label, if one is drawn.";
+				return "";
+			}
+			if (control == null && name != "nothing")
+			{
+				return "No control \"" + name + "\" on screen.";
 			}
 			Vector2 point = control == null ? Empty() : Point(control, 0f);
 			string covered = control == null ? "" : Covered(control, point);
@@ -133,7 +138,7 @@ namespace Player
 			string inputs = Inputs();
 			Host.SetPointer(point + new Vector2(dx, dy), false);
 			Host.Frame();
-			return covered + inputs;
+			return (covered + inputs).TrimEnd();
 		}
 
 		// A point on the control, the given fraction of its height above its centre.
@@ -152,6 +157,10 @@ namespace Player
 
 		private static string Covered(Component control, Vector2 point)
 		{
+			if (!GuiManager.Instance.enabled)
+			{
+				return "The GUI takes no input now (GuiManager is disabled).";
+			}
 			Collider hit = Hit(point);
 			return hit != null && hit.gameObject != control.gameObject ? "\"" + control.name + "\" is covered by \"" + hit.name + "\"." : "";
 		}
@@ -171,7 +180,8 @@ namespace Player
 			return Vector2.zero;
 		}
 
-		// What is on screen, in order: the open menus from the top one down, the HUD, the profile bar.
+		// What is on screen, in order: the open menus from the top one down (the HUD when none is
+		// open, since a menu covers it), the profile bar.
 		private static List<Transform> Roots()
 		{
 			List<Transform> roots = new List<Transform>();
@@ -180,15 +190,15 @@ namespace Player
 			{
 				roots.Add(menus.MenuStack[i].transform);
 			}
-			if (HudManager.Instance != null)
+			if (HudManager.Instance != null && roots.Count == 0)
 			{
-				roots.Add(HudManager.Instance.transform);
+				roots.Add(HudManager.Instance.transform.Find("Hud"));
 			}
 			if (PlayerProfileBar.Instance != null)
 			{
 				roots.Add(PlayerProfileBar.Instance.transform);
 			}
-			return roots.FindAll(root => root.gameObject.activeInHierarchy);
+			return roots.FindAll(root => root != null && root.gameObject.activeInHierarchy);
 		}
 
 		private static bool IsControl(Component c)
@@ -252,6 +262,10 @@ namespace Player
 					}
 				}
 			}
+			if (GUI.Drawn.Count > 0)
+			{
+				text.Append("OnGUI: " + string.Join(" | ", GUI.Drawn) + "\n");
+			}
 			if (PlayerProfileManager.Instance != null)
 			{
 				PlayerProfile profile = PlayerProfile.Instance;
@@ -278,6 +292,17 @@ namespace Player
 
 		private static string Describe(Component c, List<Component> controls)
 		{
+			for (Transform t = c.transform; t != null; t = t.parent)
+			{
+				if (t.localScale.x == 0f)
+				{
+					return null;
+				}
+			}
+			if (c is Renderer && !((Renderer)c).enabled || c is Behaviour && !((Behaviour)c).enabled)
+			{
+				return null;
+			}
 			if (controls.Contains(c))
 			{
 				List<Component> same = controls.FindAll(other => other.name == c.name);
@@ -326,13 +351,13 @@ namespace Player
 			return string.Format(CultureInfo.InvariantCulture, "player inputs: motor {0:0.00}, brake {1:0.00}, steer {2:0.0} degrees\n", car.MotorInput, car.BrakeInput, car.SteerInputAngle);
 		}
 
-		// A car of the level by name ("Player", or the driver's name), or one of its parts as
-		// "CAR:PART" (e.g. "Player:WheelRL").
+		// A car of the level by name ("Player", the driver's name, or the name the game gave it),
+		// or one of its parts as "CAR:PART" (e.g. "Player:WheelRL").
 		private static Collider CarCollider(string name)
 		{
 			string[] parts = name.Split(':');
 			DerbyGameMode mode = GameModeManager.Instance != null ? GameModeManager.Instance.GameMode as DerbyGameMode : null;
-			AdvancedCar car = mode == null ? null : mode.SpawnedCars.Find(c => string.Equals(CarName(c), parts[0], StringComparison.OrdinalIgnoreCase));
+			AdvancedCar car = mode == null ? null : mode.SpawnedCars.Find(c => string.Equals(CarName(c), parts[0], StringComparison.OrdinalIgnoreCase) || c.name == parts[0]);
 			if (car == null)
 			{
 				return null;

@@ -15,6 +15,7 @@ using RenviRel.Management.Settings;
 using RenviRel.Management.Statistics;
 using RenviRel.Shop;
 using RenviRel.Shop.VirtualProducts;
+using RenviRel.Social;
 using UnityEngine;
 using ZalvaTor.Props.Vehicles.BaseVehicle.Components;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
@@ -29,6 +30,9 @@ namespace Player
 	/// </summary>
 	public static class Data
 	{
+		// The middle of the level, away from the GUI, which the GUI camera sees at the origin.
+		public static readonly Vector3 Arena = new Vector3(0f, 0f, 1000f);
+
 		public static List<DerbyMission> Career;
 		public static DerbyMission Preview, Endless;
 		public static CarDatabase Cars;
@@ -74,7 +78,7 @@ namespace Player
 			Upgrades.Skins = new[] { skin };
 
 			Boosts = Asset<CarBoostDatabase>("Boosts");
-			Boosts.Boosts = new List<CarBoost> { Boost("armor", "Armor Plating", new UpgradeLevels { Armor = 2 }), Boost("turbo", "Turbo", new UpgradeLevels { Engine = 2 }), Boost("tyres", "Tough Tyres", new UpgradeLevels { Wheels = 2 }) };
+			Boosts.Boosts = new List<CarBoost> { Boost("armor", "Armor Plating", new UpgradeLevels { Armor = 2 }), Boost("turbo", "Turbo", new UpgradeLevels { Engine = 2 }), Boost("tyres", "Tough Tyres", new UpgradeLevels { Wheels = 2 }), Boost("brakes", "Racing Brakes", new UpgradeLevels { Brakes = 2 }) };
 
 			Drivers = Asset<DriverDatabase>("Drivers");
 			Drivers.DriverProfiles = new List<DriverProfile> { Driver("Rex", 0, AggressivenessLevel.Normal), Driver("Duke", 1, AggressivenessLevel.Mild), Driver("Vex", 0, AggressivenessLevel.Aggressive), Driver("Brick", 2, AggressivenessLevel.Aggressive) };
@@ -93,6 +97,8 @@ namespace Player
 			};
 			Preview = Mission("preview", 0, "Preview", derby, 2, 0, 0.2f, new int[0], new int[0]);
 			Endless = Mission("endless", 0, "Endless", GameMode<EndlessGameMode>("Endless"), 0, 0, 0.3f, new int[0], new int[0]);
+			Endless.Leaderboard = Asset<Leaderboard>("Endless high scores");
+			Endless.Leaderboard.LocalID = Endless.Leaderboard.GooglePlayID = Endless.Leaderboard.AmazonID = "endless_highscore";
 
 			Settings = new List<DatabaseEntry>();
 			string[] settings =
@@ -206,7 +212,7 @@ namespace Player
 			boost.ID = id;
 			boost.Name = name;
 			boost.Icon = Sprite(name);
-			boost.Description = Sprite(name + " description");
+			boost.Description = Sprite("");
 			boost.PriceVC = 10;
 			boost.Levels = levels;
 			return boost;
@@ -231,6 +237,7 @@ namespace Player
 		private static T GameMode<T>(string name) where T : DerbyGameMode
 		{
 			T mode = Host.Prefab(name).AddComponent<T>();
+			mode.transform.position = Arena;
 			mode.SpawnPoints = new Transform[6];
 			for (int i = 0; i < mode.SpawnPoints.Length; i++)
 			{

@@ -25,13 +25,11 @@ using RenviRel.Shop;
 using RenviRel.Social;
 using RenviRel.Social.Services;
 using UnityEngine;
-using UnityEngine.UI;
 using ZalvaTor.Audio;
 using ZalvaTor.Camera;
 using ZalvaTor.Core;
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Gameplay.GameMode;
-using ZalvaTor.Gameplay.Mission;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Hud;
@@ -119,93 +117,97 @@ namespace Player
 			Build.Object<Cutscene>("OpponentDestroyedCutscene");
 		}
 
+		// The persistent managers, made by the first scene that finds them missing (a copy would
+		// remove itself).
 		private static void Core()
 		{
-			Build.Object<AwesomeCore>("AwesomeCore", null, Build.GuiOrigin);
-			if (GuiManager.Instance == null)
+			Persistent<AwesomeCore>(AwesomeCore.Instance);
+			Persistent<GuiManager>(GuiManager.Instance, gui =>
 			{
-				Build.Object<GuiManager>("GuiManager", gui =>
-				{
-					gui.GuiLayer = Build.GuiLayer;
-					gui.GuiCamera = Build.Child<Camera>(gui.gameObject, "GuiCamera");
-					gui.GuiCamera.orthographic = true;
-					gui.UiRoot = Build.Child<UiRoot>(gui.gameObject, "UiRoot");
-					gui.UiRoot.Root = gui.UiRoot.gameObject.AddComponent<RectTransform>();
-					gui.UiRoot.MenuRoot = Build.Child<RectTransform>(gui.UiRoot.gameObject, "MenuRoot");
-					gui.UiRoot.Camera = Build.Child<Camera>(gui.gameObject, "UiCamera");
-				}, Build.GuiOrigin);
-			}
-			if (Sparrow.GetInstance() == null)
+				gui.GuiLayer = Build.GuiLayer;
+				gui.GuiCamera = Build.Child<Camera>(gui.gameObject, "GuiCamera");
+				gui.GuiCamera.orthographic = true;
+				gui.UiRoot = Build.Child<UiRoot>(gui.gameObject, "UiRoot");
+				gui.UiRoot.Root = gui.UiRoot.gameObject.AddComponent<RectTransform>();
+				gui.UiRoot.MenuRoot = Build.Child<RectTransform>(gui.UiRoot.gameObject, "MenuRoot");
+				gui.UiRoot.Camera = Build.Child<Camera>(gui.gameObject, "UiCamera");
+			});
+			Persistent<Sparrow>(Sparrow.GetInstance(), SparrowConfig);
+			Persistent<SettingsManager>(SettingsManager.Instance, s =>
 			{
-				Build.Object<Sparrow>("Sparrow", s => s.developmentMode = true);
-			}
-			if (SettingsManager.Instance == null)
+				s.SettingsDatabase = s.gameObject.AddComponent<SettingsDatabase>();
+				s.SettingsDatabase.Settings = Data.Settings;
+			});
+			Persistent<BillingManager>(BillingManager.Instance, b =>
 			{
-				Build.Object<SettingsManager>("SettingsManager", s =>
-				{
-					s.SettingsDatabase = s.gameObject.AddComponent<SettingsDatabase>();
-					s.SettingsDatabase.Settings = Data.Settings;
-				});
-			}
-			if (BillingManager.Instance == null)
+				b.Billers = new Biller[] { b.gameObject.AddComponent<Prime31GoogleBiller>() };
+				b.StoreProducts = Data.StoreProducts;
+			});
+			Persistent<ShopManager>(ShopManager.Instance, s =>
 			{
-				Build.Object<BillingManager>("BillingManager", b =>
-				{
-					b.Billers = new Biller[] { b.gameObject.AddComponent<Prime31GoogleBiller>() };
-					b.StoreProducts = Data.StoreProducts;
-				});
-			}
-			if (ShopManager.Instance == null)
+				s.ProductDatabase = Data.CarProducts;
+				s.VirtualProductDatabase = Data.Products;
+				s.Currencies = Data.Currencies;
+			});
+			Persistent<PlayerProfileManager>(PlayerProfileManager.Instance, p =>
 			{
-				Build.Object<ShopManager>("ShopManager", s =>
-				{
-					s.ProductDatabase = Data.CarProducts;
-					s.VirtualProductDatabase = Data.Products;
-					s.Currencies = Data.Currencies;
-				});
-			}
-			if (PlayerProfileManager.Instance == null)
+				p.PlayerProfileBarPrefab = profileBar;
+				p.Levels = Data.Levels;
+			});
+			Persistent<GarageManager>(GarageManager.Instance, g =>
 			{
-				Build.Object<PlayerProfileManager>("PlayerProfileManager", p =>
-				{
-					p.PlayerProfileBarPrefab = profileBar;
-					p.Levels = Data.Levels;
-				});
-			}
-			if (GarageManager.Instance == null)
+				g.CarDatabase = Data.Cars;
+				g.CarUpgradeDatabase = Data.Upgrades;
+				g.CarBoostDatabase = Data.Boosts;
+				g.DefaultUnlockedCar = Data.Cars.Cars[0];
+			});
+			Persistent<AIManager>(AIManager.Instance, a =>
 			{
-				Build.Object<GarageManager>("GarageManager", g =>
-				{
-					g.CarDatabase = Data.Cars;
-					g.CarUpgradeDatabase = Data.Upgrades;
-					g.CarBoostDatabase = Data.Boosts;
-					g.DefaultUnlockedCar = Data.Cars.Cars[0];
-				});
-			}
-			if (AIManager.Instance == null)
+				a.DriverDatabase = Data.Drivers;
+				a.RaceCarAISettingsDatabase = Data.RaceSettings;
+			});
+			Persistent<AdManager>(Manager<Patches.Ads.AdManager>.Instance);
+			Persistent<AnalyticsManager>(AnalyticsManager.Instance, a => a.AnalyticsIntegrationPrefab = analytics);
+			Persistent<GameServiceManager>(GameServiceManager.Instance, g => g.GameServicePrefabs = gameServices);
+			Persistent<AudioManager>(AudioManager.Instance);
+		}
+
+		private static void Persistent<T>(Object existing, System.Action<T> init = null) where T : Component
+		{
+			if (existing == null)
 			{
-				Build.Object<AIManager>("AIManager", a =>
-				{
-					a.DriverDatabase = Data.Drivers;
-					a.RaceCarAISettingsDatabase = Data.RaceSettings;
-				});
+				Build.Object<T>(typeof(T).Name, init);
 			}
-			if (Manager<Patches.Ads.AdManager>.Instance == null)
+		}
+
+		// The ad and config core, in development mode so that the editor's test ad serves every
+		// placement; each config component removes itself when it is switched off or unconfigured.
+		private static void SparrowConfig(Sparrow sparrow)
+		{
+			sparrow.developmentMode = true;
+			sparrow.appVersion = "1.0";
+			sparrow.vcName = "Diamonds";
+			sparrow.adPlacements = new[]
 			{
-				Build.Object<AdManager>("AdManager");
-			}
-			if (AnalyticsManager.Instance == null)
+				Placement("earn_diamonds", SfAd.AdType.Interstitial, true), Placement("earn_money", SfAd.AdType.Interstitial, true),
+				Placement("earn_boost", SfAd.AdType.Interstitial, true), Placement("game_over", SfAd.AdType.Interstitial, false),
+				Placement("main_menu", SfAd.AdType.Interstitial, false), Placement("more_games", SfAd.AdType.MoreApps, false)
+			};
+			Build.Child<SfEditorTestAds>(sparrow.gameObject, "EditorTestAds").prefabTestAd = Host.Prefab("TestAd", typeof(TestAdUnit)).transform;
+			Build.Child<SfEmptyAdConfig>(sparrow.gameObject, "EmptyAds");
+			Build.Child<SfAdMobConfig>(sparrow.gameObject, "AdMob");
+			Build.Child<SfFlurryConfig>(sparrow.gameObject, "Flurry");
+			Build.Child<SfFuseboxxConfig>(sparrow.gameObject, "Fuseboxx");
+			Build.Child<SfFacebookConfig>(sparrow.gameObject, "Facebook").fabebookPageUrl = "http://www.studio.example/facebook";
+		}
+
+		private static SfLibAdPlacement Placement(string id, SfAd.AdType type, bool rewarded)
+		{
+			return new SfLibAdPlacement
 			{
-				Build.Object<AnalyticsManager>("AnalyticsManager", a => a.AnalyticsIntegrationPrefab = analytics);
-			}
-			if (GameServiceManager.Instance == null)
-			{
-				Build.Object<GameServiceManager>("GameServiceManager", g => g.GameServicePrefabs = gameServices);
-			}
-			if (AudioManager.Instance == null)
-			{
-				Build.Object<AudioManager>("AudioManager");
-			}
+				id = id, adType = type, rewards = rewarded ? SfAd.Rewards.Required : SfAd.Rewards.Disabled,
+				providers = new[] { new SfLibAdPlacementProviderData { _provider = "editor" } }
+			};
 		}
 
 		// What the main menu and the level share: the menus, the mission and its game mode, the
@@ -223,13 +225,13 @@ namespace Player
 			});
 			Build.Object<OcMissionManager>("MissionManager");
 			Build.Object<GameModeManager>("GameModeManager");
-			Build.Object<HudManager>("HudManager", h => h.HudPartPrefabs = hudParts, Build.GuiOrigin);
+			Build.Object<HudManager>("HudManager", h => h.HudPartPrefabs = hudParts);
 			Camera main = Build.Object<Camera>("MainCamera", c => c.gameObject.tag = "MainCamera");
 			main.gameObject.AddComponent<FovTuner>();
 			Build.Object<CameraManager>("CameraManager", c => c.CameraInterface = main.gameObject.AddComponent<CameraInterface>());
 			Build.Object<WorldManager>("WorldManager", w =>
 			{
-				GameObject ground = Build.Child(w.gameObject, "Ground");
+				GameObject ground = Build.Child(w.gameObject, "Ground", Data.Arena);
 				ground.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(100f, 1f, 100f)) };
 				w.Ground = ground.AddComponent<MeshRenderer>();
 				if (level)
@@ -267,10 +269,17 @@ namespace Player
 					m.RankingsRoot.childrenSpacing = new Vector3(0f, -0.5f, 0f);
 				}),
 				Build.Prefab<CutsceneControlMenu>("CutsceneControlMenu"),
-				Build.Prefab<EndlessTutorialMenu>("EndlessTutorialMenu"),
+				Build.Prefab<EndlessTutorialMenu>("EndlessTutorialMenu", m =>
+				{
+					m.TextsRoot = Build.Child(m.gameObject, "TextsRoot", new Vector3(0f, -4.6f, 0f)).transform;
+					Label(m.TextsRoot.gameObject, "Page1", "Wreck the opponent to end the wave.", false);
+					Label(m.TextsRoot.gameObject, "Page2", "Each wave brings a tougher opponent.", false);
+					Label(m.TextsRoot.gameObject, "Page3", "Time, best smash, wave and health multiply your score.", false);
+				}),
 				Build.Prefab<EndlessWaveResultMenu>("EndlessWaveResultMenu"),
 				Build.Prefab<EndlessGameOverMenu>("EndlessGameOverMenu")
 			});
+			Build.Child<GameServiceIconDisplay>(((EndlessGameOverMenu)menus.Menus[menus.Menus.Count - 1]).ButtonGameService.gameObject, "Icon");
 
 			hudParts = new List<HudPart> { CarHudPrefab(), DerbyHudPrefab(), Build.Prefab<MessageHudPart>("MessageHud") };
 			hudParts.Add(Build.Prefab<CountdownHudPart>("CountdownHud", c =>
@@ -322,6 +331,7 @@ namespace Player
 				m.EndlessMission = Data.Endless;
 				TouchInputModeSelector selector = Build.Child<TouchInputModeSelector>(m.gameObject, "TouchInputModeSelector", new Vector3(7.2f, -4.2f, 0f));
 				selector.OptionsRoot = Build.Child(selector.gameObject, "Options").transform;
+				selector.OptionsRoot.localScale = selector.SlideStartScale;
 				foreach (TouchInputMode mode in System.Enum.GetValues(typeof(TouchInputMode)))
 				{
 					TouchInputModeOption option = Build.Child<TouchInputModeOption>(selector.OptionsRoot.gameObject, mode.ToString());
@@ -330,6 +340,9 @@ namespace Player
 					option.SpriteRendererStatus = Build.Child<SpriteRenderer>(option.gameObject, "Status");
 					option.SpriteRendererStatus.sprite = Data.Sprite("selected");
 				}
+				GameObject facebook = Build.Child(m.gameObject, "FacebookIcon", new Vector3(-7.2f, -4.2f, 0f));
+				Build.Add(facebook, typeof(Button));
+				facebook.AddComponent<SfFacebookIcon>();
 				PersistentCall call = Build.Child<PersistentCall>(m.gameObject, "ButtonTouchMode");
 				call.Button = call.gameObject.AddComponent<NpButton>();
 				call.Target = selector;
@@ -372,7 +385,14 @@ namespace Player
 
 		private static BoostShopMenu BoostShopPrefab()
 		{
-			return Build.Prefab<BoostShopMenu>("BoostShopMenu", m => m.BoostDisplaySlotTitles = Sprites("Slot 1", "Slot 2", "Slot 3"));
+			return Build.Prefab<BoostShopMenu>("BoostShopMenu", m =>
+			{
+				m.BoostDisplaySlotTitles = Sprites("Slot 1", "Slot 2", "Slot 3");
+				RewardedAdButton free = Build.Child<RewardedAdButton>(m.gameObject, "ButtonFreeBoost", new Vector3(0f, -4.2f, 0f));
+				free.AdPlacementName = "earn_boost";
+				Build.Wire(free, 1);
+				m.ButtonFreeBoost = free;
+			});
 		}
 
 		// The shop: a box for each product on sale.

@@ -73,6 +73,11 @@ namespace UnityEngine
 			m_GameObject.BroadcastMessage(methodName, value, options);
 		}
 
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
+		{
+			m_GameObject.BroadcastMessage(methodName, null, options);
+		}
+
 		// Unity 4 shortcuts.
 		public Rigidbody rigidbody
 		{

@@ -69,7 +69,7 @@ namespace ZalvaTor.Gui.Menus
 		protected virtual void Update()
 		{
 			bool keyUsed = menuClosedByBackKey != null && backKeyFrame == Time.frameCount;
-			if (Input.GetKeyDown(KeyCode.Escape) && !keyUsed && SupportsBackButton && UseBackToClose && HasFocus
+			if (Input.GetKeyUp(KeyCode.Escape) && !keyUsed && SupportsBackButton && UseBackToClose && HasFocus
 				&& Manager<MenuManager>.Instance.UseHardwareButtons)
 			{
 				menuClosedByBackKey = this;
