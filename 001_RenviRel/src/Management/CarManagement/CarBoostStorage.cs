@@ -83,7 +83,7 @@ namespace RenviRel.Management.CarManagement
         public bool DeleteBoost(CarBoost boost)
         {
             int index = Array.IndexOf(Boosts, boost);
-            if (index < 0)
+            if (boost == null || index < 0)
                 return false;
 
             Boosts[index] = null;

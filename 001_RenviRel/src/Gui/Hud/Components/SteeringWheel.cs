@@ -82,10 +82,10 @@ namespace RenviRel.Gui.Hud.Components
 			float currentSign = Mathf.Sign(angle);
 			float prevSign = Mathf.Sign(prevAngle);
 
-			// Either the angle went past the limit or it flipped sign. The flip happens when the
+			// Either the angle went past either limit or it flipped sign. The flip happens when the
 			// drag passes the opposite side of the circle, where Vector3.Angle wraps at 180
 			// degrees.
-			if (angle > maxWheelRotation || currentSign != prevSign)
+			if (Mathf.Abs(angle) > maxWheelRotation || currentSign != prevSign)
 			{
 				//make sure we came from a corner, do not update start if the
 				//position goes from close to the center to the outside
