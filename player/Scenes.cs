@@ -201,12 +201,14 @@ namespace Player
 			Build.Child<SfFacebookConfig>(sparrow.gameObject, "Facebook").fabebookPageUrl = "http://www.studio.example/facebook";
 		}
 
+		// A placement asks the networks in this order; an integration takes only the kinds of
+		// ad it supports (AdMob no rewarded or MoreApps, Fuse no MoreApps, its prompt only rewarded).
 		private static SfLibAdPlacement Placement(string id, SfAd.AdType type, bool rewarded)
 		{
 			return new SfLibAdPlacement
 			{
 				id = id, adType = type, rewards = rewarded ? SfAd.Rewards.Required : SfAd.Rewards.Disabled,
-				providers = new[] { new SfLibAdPlacementProviderData { _provider = "editor" } }
+				providers = System.Array.ConvertAll(new[] { "admob", "fuse-notify", "fuse", "editor", "empty" }, name => new SfLibAdPlacementProviderData { _provider = name })
 			};
 		}
 
