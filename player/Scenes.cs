@@ -115,6 +115,8 @@ namespace Player
 			Arena(true);
 			Build.Object<Cutscene>("SpawnOpponentCutscene");
 			Build.Object<Cutscene>("OpponentDestroyedCutscene");
+			// A developer's check, run from its context menu item "Test" as in the editor.
+			Build.Object<TestThingLel>("TestThingLel", t => t.Target = Build.Object<DynamicTarget>("DynamicTarget"));
 		}
 
 		// The persistent managers, made by the first scene that finds them missing (a copy would
@@ -257,6 +259,7 @@ namespace Player
 			{
 				Service<GameCenterGameService>("Game Center"), Service<GameCircleGameService>("GameCircle"), Service<GooglePlayGameService>("Google Play Games")
 			};
+			((GameCircleGameService)gameServices[1]).GameCircleManagerPrefab = Host.Prefab("GameCircleManager").AddComponent<AmazonNativePlugin.GameCircleManager>();
 
 			menus = ScriptableObject.CreateInstance<MenuDatabase>();
 			menus.Menus.AddRange(new Menu[]

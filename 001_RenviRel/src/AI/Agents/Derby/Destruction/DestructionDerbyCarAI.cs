@@ -108,7 +108,7 @@ namespace RenviRel.AI.Agents.Derby.Destruction
 			foreach (KeyValuePair<Car, CarRelationship> pair in relationships)
 			{
 				Car car = pair.Key;
-				if (car == null || car.VehicleDamage.IsBroken)
+				if (car == null || car.VehicleDamage.IsBroken || !gameMode.SpawnedCars.Contains(car as AdvancedCar))
 				{
 					continue;
 				}
