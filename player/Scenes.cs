@@ -106,6 +106,7 @@ namespace Player
 			{
 				m.Mission = Data.Preview;
 				m.MusicSource = Build.Child<AudioSource>(m.gameObject, "Music");
+				m.MusicSource.clip = new AudioClip { name = "Music" };
 			});
 		}
 
