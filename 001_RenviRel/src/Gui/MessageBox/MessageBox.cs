@@ -1,7 +1,6 @@
 using ZalvaTor.Core;
 using ZalvaTor.Gui;
 using RenviRel.Gui.Menus.MessageBox.Contents;
-using RenviRel.Shop;
 using UnityEngine;
 using ZalvaTor.Gui.Menus;
 
@@ -49,7 +48,7 @@ namespace RenviRel.Gui.MessageBox
 		protected override void Awake()
 		{
 			base.Awake();
-			// The last box to wake becomes the static instance that the text-only Show relies on.
+			// The last box to wake becomes the static instance.
 			instance = this;
 
 			HidePreviousMenu = false;
@@ -133,15 +132,6 @@ namespace RenviRel.Gui.MessageBox
 			box.TitleText.text = title;
 			box.ShowTitle = title != null;
 			return box;
-		}
-
-		public static RewardReceivedMessageBoxContent ShowRewardReceived(CurrencyType currencyType, int rewardedAmount)
-		{
-			MessageBox box = Show();
-			RewardReceivedMessageBoxContent content = box.SetContent(box.RewardReceivedContent);
-			content.SetRewardedAmount(currencyType, rewardedAmount);
-			box.ShowTitle = false;
-			return content;
 		}
 
 		public T SetContent<T>(T contentPrefab) where T : MessageBoxContent

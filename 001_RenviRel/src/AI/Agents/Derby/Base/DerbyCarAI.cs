@@ -114,8 +114,15 @@ namespace RenviRel.AI.Agents.Derby.Base
 		/// </summary>
 		public bool IsObjectInWay(out RaycastHit hit)
 		{
-			int layerMask = Physics.DefaultRaycastLayers & ~(1 << LayerMask.NameToLayer("Vehicles"));
-			return Physics.Raycast(transform.position, transform.forward, out hit, obstacleCheckDistance, layerMask);
+			return Physics.Raycast(transform.position, transform.forward, out hit, obstacleCheckDistance, ObstacleLayerMask);
+		}
+
+		/// <summary>
+		/// Every layer but the cars'.
+		/// </summary>
+		protected static int ObstacleLayerMask
+		{
+			get { return Physics.DefaultRaycastLayers & ~(1 << LayerMask.NameToLayer("Vehicles")); }
 		}
 	}
 }

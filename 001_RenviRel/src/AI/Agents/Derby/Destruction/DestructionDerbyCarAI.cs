@@ -169,11 +169,10 @@ namespace RenviRel.AI.Agents.Derby.Destruction
 
 			// The capsule spans the car's width and is swept ahead; cars are not obstacles.
 			Vector3 halfWidth = transform.TransformDirection(Vector3.right) * avoidanceCapsuleRadius;
-			int layerMask = Physics.DefaultRaycastLayers & ~(1 << LayerMask.NameToLayer("Vehicles"));
 			RaycastHit hit;
 
 			if (Physics.CapsuleCast(transform.position - halfWidth, transform.position + halfWidth, avoidanceCapsuleRadius,
-			                        transform.forward, out hit, avoidanceDistance, layerMask)
+			                        transform.forward, out hit, avoidanceDistance, ObstacleLayerMask)
 			    && hit.distance < DistanceToTarget)
 			{
 				Car.SteerInput = transform.InverseTransformPoint(hit.point).x > 0f ? -1f : 1f;
