@@ -155,15 +155,7 @@ namespace Game.Tests
 		public void Interstitials_MainMenuAdSkipsItsFirstCallMoreGamesCrossPromotesGameOverAdHidesTheUi()
 		{
 			Start();
-			SetStatic(typeof(AdManager), "hasSkippedFirstMainMenuAd", false);
-
-			AdManager.Instance.ShowMainMenuAd();
-			Host.Frame();
-			Assert.DoesNotContain("Test Ad", GUI.Drawn);
-			AdManager.Instance.ShowMainMenuAd();
-			Host.Frame();
-			Assert.Contains("Test Ad", GUI.Drawn);
-			Play("tap Skip Ad", "wait 1");
+			Assert.Null(UnityEngine.Object.FindObjectOfType<TestAdUnit>());
 
 			AdManager.Instance.ShowMoreGames();
 			Assert.Equal("http://www.garvafen.com", Host.OpenedUrl);
@@ -175,6 +167,9 @@ namespace Game.Tests
 			Assert.False(GuiManager.Instance.enabled);
 			Play("wait 0.2");
 			Assert.True(GuiManager.Instance.enabled);
+
+			Play("tap ButtonHome");
+			Assert.Equal("main_menu", UnityEngine.Object.FindObjectOfType<TestAdUnit>().placement);
 		}
 
 		[Fact]

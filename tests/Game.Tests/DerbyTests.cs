@@ -527,6 +527,7 @@ namespace Game.Tests
 			Assert.Contains("text MissionNameText: Scrapyard Brawl", Show());
 
 			Host.Reset();
+			FreshRunAttribute.Begin();
 			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_1", 1);
 			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_2", 3);
 			Scenes.Start();

@@ -2,6 +2,7 @@ using ZalvaTor.Core;
 using ZalvaTor.Gameplay.Mission;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Menus;
+using RenviRel.Ads;
 using RenviRel.Gameplay.Missions;
 using RenviRel.Gui.Menus.Garage;
 
@@ -27,6 +28,11 @@ namespace RenviRel.Gui.Menus
 
 			ButtonCareer.OnClicked += OnButtonCareerClicked;
 			ButtonEndless.OnClicked += OnButtonEndlessClicked;
+		}
+
+		public override void OnStacked()
+		{
+			AdManager.Instance.ShowMainMenuAd();
 		}
 
 		private void OnButtonCareerClicked(GuiComponent sender)
