@@ -277,7 +277,7 @@ namespace Player
 				text.Append("garage: car " + garage.SelectedCarSlot.Car.name + ", boosts: ");
 				text.Append(string.Join(", ", Array.ConvertAll(garage.BoostStorage.Boosts, boost => boost != null ? boost.Name : "-")) + "\n");
 			}
-			DerbyGameMode mode = GameModeManager.Instance != null ? GameModeManager.Instance.GameMode as DerbyGameMode : null;
+			DerbyGameMode mode = Derby();
 			if (mode != null && mode.SpawnedCars != null)
 			{
 				foreach (AdvancedCar car in mode.SpawnedCars)
@@ -334,6 +334,12 @@ namespace Player
 			return sprite != null && sprite.name.Length > 0 ? "image " + c.name + ": " + sprite.name : null;
 		}
 
+		// The derby being played, if any.
+		private static DerbyGameMode Derby()
+		{
+			return GameModeManager.Instance != null ? GameModeManager.Instance.GameMode as DerbyGameMode : null;
+		}
+
 		private static string CarName(AdvancedCar car)
 		{
 			DerbyCarAI ai = car.GetComponent<DerbyCarAI>();
@@ -342,7 +348,7 @@ namespace Player
 
 		private static string Inputs()
 		{
-			DerbyGameMode mode = GameModeManager.Instance != null ? GameModeManager.Instance.GameMode as DerbyGameMode : null;
+			DerbyGameMode mode = Derby();
 			AdvancedCar car = mode != null ? mode.PlayerCar : null;
 			if (car == null)
 			{
@@ -356,7 +362,7 @@ namespace Player
 		private static Collider CarCollider(string name)
 		{
 			string[] parts = name.Split(':');
-			DerbyGameMode mode = GameModeManager.Instance != null ? GameModeManager.Instance.GameMode as DerbyGameMode : null;
+			DerbyGameMode mode = Derby();
 			AdvancedCar car = mode == null ? null : mode.SpawnedCars.Find(c => string.Equals(CarName(c), parts[0], StringComparison.OrdinalIgnoreCase) || c.name == parts[0]);
 			if (car == null)
 			{

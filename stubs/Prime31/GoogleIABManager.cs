@@ -1,8 +1,8 @@
+// Stand-in for Prime31's GoogleIABManager: the static events through which the Google billing
+// plugin answers; GoogleIAB raises them.
 using System;
 using System.Collections.Generic;
 
-// Stand-in for Prime31's GoogleIABManager: the static events through which the Google billing
-// plugin answers; GoogleIAB raises them.
 public static class GoogleIABManager
 {
 	public static event Action billingSupportedEvent;

@@ -1,9 +1,9 @@
-using System;
-using System.Collections.Generic;
-
 // Stand-in for the Sparrow SDK's SfLibAdPlacementManager: keeps the ad placements and the ad
 // integrations by name, shows a placement through the first of its providers whose integration
 // has an ad ready, and reports when the show is done.
+using System;
+using System.Collections.Generic;
+
 public static partial class SfLibAdPlacementManager
 {
 	private static readonly Dictionary<string, SfLibAdPlacement> placements = new Dictionary<string, SfLibAdPlacement>();

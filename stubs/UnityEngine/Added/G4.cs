@@ -15,7 +15,7 @@ namespace UnityEngine
 			Vector3[] origins = { point1, (point1 + point2) * 0.5f, point2 };
 			foreach (Collider collider in Object.FindObjectsOfType<Collider>())
 			{
-				if (!collider.enabled || !collider.gameObject.activeInHierarchy || (layerMask & (1 << collider.gameObject.layer)) == 0)
+				if (!Hittable(collider, layerMask))
 				{
 					continue;
 				}

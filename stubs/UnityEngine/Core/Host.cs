@@ -50,7 +50,9 @@ namespace UnityEngine
 			Input.Clear();
 			SetAcceleration(Vector3.zero);
 			SetScreen(1280, 720);
-			ResetPhysicsAndMedia();
+			AudioListener.volume = 1f;
+			GUI.pendingClicks.Clear();
+			GUI.Drawn.Clear();
 			Social.Reset();
 			Log.Clear();
 		}

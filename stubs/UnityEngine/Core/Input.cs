@@ -24,7 +24,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -58,11 +57,6 @@ namespace UnityEngine
 			lastKeys.Clear();
 			hostPointer = pointer = lastPointer = Vector2.zero;
 			hostDown = down = lastDown = false;
-		}
-
-		public static bool GetKey(KeyCode key)
-		{
-			return keys.Contains(key);
 		}
 
 		public static bool GetKeyDown(KeyCode key)
@@ -113,8 +107,7 @@ namespace UnityEngine
 				throw new System.ArgumentException("Index out of bounds.");
 			}
 			TouchPhase phase = !lastDown ? TouchPhase.Began : !down ? TouchPhase.Ended : pointer != lastPointer ? TouchPhase.Moved : TouchPhase.Stationary;
-			Vector2 delta = phase == TouchPhase.Began ? Vector2.zero : pointer - lastPointer;
-			return new Touch { fingerId = 0, position = pointer, deltaPosition = delta, phase = phase };
+			return new Touch { fingerId = 0, position = pointer, phase = phase };
 		}
 	}
 }

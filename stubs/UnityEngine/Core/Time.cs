@@ -27,11 +27,6 @@ namespace UnityEngine
 			get { return (float)Host.time; }
 		}
 
-		public static float unscaledTime
-		{
-			get { return (float)Host.unscaledTime; }
-		}
-
 		public static float realtimeSinceStartup
 		{
 			get { return (float)Host.unscaledTime; }

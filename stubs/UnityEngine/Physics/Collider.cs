@@ -5,7 +5,6 @@ namespace UnityEngine
 	public partial class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 
 		// The Rigidbody on this object or the nearest parent.
 		public Rigidbody attachedRigidbody

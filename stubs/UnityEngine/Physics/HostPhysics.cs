@@ -40,15 +40,6 @@ namespace UnityEngine
 			wheel.grounded = grounded;
 		}
 
-		// For Host.Reset: the engine-wide values of physics, sound and the immediate-mode GUI.
-		internal static void ResetPhysicsAndMedia()
-		{
-			Physics.gravity = new Vector3(0f, -9.81f, 0f);
-			AudioListener.volume = 1f;
-			GUI.pendingClicks.Clear();
-			GUI.Drawn.Clear();
-		}
-
 		private static Collision MakeCollision(Collider self, Collider other, Vector3 relativeVelocity, Vector3 point, Vector3 normal)
 		{
 			ContactPoint contact = new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other };

@@ -6,7 +6,5 @@ namespace UnityEngine
 	public partial class Joint : Component
 	{
 		public Rigidbody connectedBody { get; set; }
-		public float breakForce { get; set; } = Mathf.Infinity;
-		public float breakTorque { get; set; } = Mathf.Infinity;
 	}
 }

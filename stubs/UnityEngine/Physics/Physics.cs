@@ -6,9 +6,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
-
-		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -35,7 +32,7 @@ namespace UnityEngine
 			bool found = false;
 			foreach (Collider collider in Object.FindObjectsOfType<Collider>())
 			{
-				if (!collider.enabled || !collider.gameObject.activeInHierarchy || (layerMask & (1 << collider.gameObject.layer)) == 0)
+				if (!Hittable(collider, layerMask))
 				{
 					continue;
 				}
@@ -50,6 +47,12 @@ namespace UnityEngine
 				found = true;
 			}
 			return found;
+		}
+
+		// Enabled, on an active object, in a layer of the mask.
+		private static bool Hittable(Collider collider, int layerMask)
+		{
+			return collider.enabled && collider.gameObject.activeInHierarchy && (layerMask & (1 << collider.gameObject.layer)) != 0;
 		}
 
 		// The normal of the box face a point lies on.

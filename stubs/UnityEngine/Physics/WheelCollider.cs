@@ -18,21 +18,6 @@ namespace UnityEngine
 			get { return grounded; }
 		}
 
-		// Revolutions per minute of a wheel rolling at the forward speed of its body.
-		public float rpm
-		{
-			get
-			{
-				Rigidbody body = attachedRigidbody;
-				if (body == null || radius <= 0f)
-				{
-					return 0f;
-				}
-				float speed = Vector3.Dot(body.velocity, transform.forward);
-				return speed / (2f * Mathf.PI * radius) * 60f;
-			}
-		}
-
 		public override Bounds bounds
 		{
 			get { return Bounds.Around(transform, new Bounds(center, Vector3.one * (radius * 2f))); }

@@ -26,9 +26,5 @@ namespace UnityEngine
 		{
 			playing = false;
 		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-		{
-		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Renderer: draws nothing; holds enabled, materials and world bounds.
+// Stand-in for UnityEngine.Renderer: draws nothing; holds enabled, a material and world bounds.
 // Reading material gives this renderer its own copy of the shared one, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public partial class Renderer : Component
 	{
-		private Material[] m_Materials = new Material[0];
+		private Material m_Material;
 		[NonSerialized] private List<Material> instances = new List<Material>();
 
 		public bool enabled { get; set; } = true;
@@ -19,63 +19,29 @@ namespace UnityEngine
 			get { return new Bounds(transform.position, Vector3.zero); }
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_Materials.Clone(); }
-			set { m_Materials = (Material[])value.Clone(); }
-		}
-
 		public Material sharedMaterial
 		{
-			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set
-			{
-				if (m_Materials.Length == 0)
-				{
-					m_Materials = new Material[1];
-				}
-				m_Materials[0] = value;
-			}
+			get { return m_Material; }
+			set { m_Material = value; }
 		}
 
+		// Replaces the shared material by this renderer's own copy, once.
 		public Material material
-		{
-			get { return m_Materials.Length > 0 ? Instance(0) : null; }
-			set
-			{
-				sharedMaterial = value;
-				instances.Add(value);
-			}
-		}
-
-		public Material[] materials
 		{
 			get
 			{
-				for (int i = 0; i < m_Materials.Length; i++)
+				if (m_Material != null && !instances.Contains(m_Material))
 				{
-					Instance(i);
+					m_Material = new Material(m_Material) { name = m_Material.name + " (Instance)" };
+					instances.Add(m_Material);
 				}
-				return sharedMaterials;
+				return m_Material;
 			}
 			set
 			{
-				sharedMaterials = value;
-				instances.AddRange(value);
+				m_Material = value;
+				instances.Add(value);
 			}
-		}
-
-		// Replaces a shared material by this renderer's own copy, once.
-		private Material Instance(int i)
-		{
-			Material m = m_Materials[i];
-			if (m != null && !instances.Contains(m))
-			{
-				m = new Material(m) { name = m.name + " (Instance)" };
-				m_Materials[i] = m;
-				instances.Add(m);
-			}
-			return m;
 		}
 	}
 }
