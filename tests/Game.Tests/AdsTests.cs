@@ -99,14 +99,15 @@ namespace Game.Tests
 			Play("wait 1");
 			Assert.Equal(time, Time.time);
 
+			// The placement's 4 VC from the game and the test ad's own 10 from Sparrow.
 			Play("tap Collect reward");
 			Assert.Equal(timeScale, Time.timeScale);
-			Assert.Equal(4, PlayerProfile.Instance.VCAmount);
+			Assert.Equal(14, PlayerProfile.Instance.VCAmount);
 			Assert.Contains("text AmountText: 4", Commands.Execute("show"));
 
 			Play("tap ButtonOK", Earn, "tap Skip Ad");
 			Assert.DoesNotContain("Test Ad (Rewarded)", GUI.Drawn);
-			Assert.Equal(4, PlayerProfile.Instance.VCAmount);
+			Assert.Equal(14, PlayerProfile.Instance.VCAmount);
 			Assert.DoesNotContain("Log: Sparrow: Empty Ad - Show", Host.Log);
 		}
 
@@ -118,15 +119,12 @@ namespace Game.Tests
 			Play("tap Skip Ad", "wait 1");
 			int dollars = PlayerProfile.Instance.Dollars;
 
-			for (int i = 0; i < 3; i++)
-			{
-				Play(Earn, "tap Collect reward", "tap ButtonOK");
-			}
-			Assert.Equal(12, PlayerProfile.Instance.VCAmount);
+			Play(Earn, "tap Collect reward", "tap ButtonOK");
+			Assert.Equal(14, PlayerProfile.Instance.VCAmount);
 			Assert.Equal(dollars, PlayerProfile.Instance.Dollars);
 
 			Play(Earn, "tap Collect reward");
-			Assert.Equal(12, PlayerProfile.Instance.VCAmount);
+			Assert.Equal(24, PlayerProfile.Instance.VCAmount);
 			Assert.Equal(dollars + 250, PlayerProfile.Instance.Dollars);
 			Assert.Contains("text AmountText: 250", Commands.Execute("show"));
 		}
@@ -142,8 +140,22 @@ namespace Game.Tests
 
 			Play("tap ButtonFreeBoost", "tap Collect reward");
 			Assert.Equal(1, Boosts());
-			Assert.Equal(0, PlayerProfile.Instance.VCAmount);
 			Assert.Equal(0, PlayerProfile.Instance.Dollars);
+		}
+
+		[Fact]
+		public void Wallet_AnAdsVcALevelUpsRewardAndASpendAreOneBalanceShownOnTheBar()
+		{
+			Start();
+			Play("tap ButtonCareer", "tap Rookie Rumble", "tap StartButton", "tap ButtonNext", "tap ButtonFreeBoost", "tap Collect reward", "tap OkButton");
+			Assert.Contains("text DiamondsText: 10", Commands.Execute("show"));
+
+			PlayerProfile.Instance.XP = 200;
+			Assert.Contains("text DiamondsText: 20", Commands.Execute("show"));
+
+			Play("tap ButtonBuy#1");
+			Assert.Contains("text DiamondsText: 10", Commands.Execute("show"));
+			Assert.Equal(10, Sparrow.GetInstance().VcGetAmount());
 		}
 
 		private static int Boosts()

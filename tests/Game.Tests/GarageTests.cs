@@ -97,6 +97,7 @@ namespace Game.Tests
 			};
 			shopObject.SetActive(true);
 
+			new GameObject("Sparrow").AddComponent<Sparrow>();
 			new GameObject("PlayerProfileManager").AddComponent<PlayerProfileManager>();
 			new GameObject("GameServiceManager").AddComponent<GameServiceManager>();
 

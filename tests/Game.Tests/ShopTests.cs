@@ -31,6 +31,7 @@ namespace Game.Tests
 
 		private static PlayerProfileManager BuildProfileManager(params PlayerProfileManager.PlayerLevel[] levels)
 		{
+			new GameObject("Sparrow").AddComponent<Sparrow>();
 			GameObject go = new GameObject("PlayerProfileManager");
 			go.SetActive(false);
 			PlayerProfileManager manager = go.AddComponent<PlayerProfileManager>();

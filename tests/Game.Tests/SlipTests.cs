@@ -56,6 +56,7 @@ namespace Game.Tests
 			ShopManager shop = new GameObject("Shop").AddComponent<ShopManager>();
 			shop.ProductDatabase = ScriptableObject.CreateInstance<ShopProductDatabase>();
 			shop.ProductDatabase.Products = new List<ShopProduct>();
+			new GameObject("Sparrow").AddComponent<Sparrow>();
 			new GameObject("Profile").AddComponent<PlayerProfileManager>();
 			GarageManager garage = Inactive<GarageManager>("Garage");
 			garage.CarDatabase = ScriptableObject.CreateInstance<CarDatabase>();

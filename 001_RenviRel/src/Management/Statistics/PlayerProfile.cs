@@ -7,12 +7,12 @@ namespace RenviRel.Management.Statistics
 {
 	/// <summary>
 	/// The player's currencies, experience and touch input mode, read from PlayerPrefs when the
-	/// profile is created and written back by Save. The level follows from the XP.
+	/// profile is created and written back by Save. The level follows from the XP. The VC is
+	/// Sparrow's wallet, so VC that Sparrow grants (ad rewards) and the game's own are one balance.
 	/// </summary>
 	public class PlayerProfile
 	{
 		private const string ppKeyDollars = "PROFILE_DOLLARS";
-		private const string ppKeyVC = "PROFILE_VC";
 		private const string ppKeyXP = "PROFILE_XP";
 		private const string ppKeyTouchInputMode = "PROFILE_TOUCHINPUTMODE";
 
@@ -35,7 +35,6 @@ namespace RenviRel.Management.Statistics
 		private readonly PlayerProfileManager.PlayerLevel[] levels;
 
 		private int dollars;
-		private int vcAmount;
 		private int xp;
 		private TouchInputMode touchInputMode;
 
@@ -52,12 +51,12 @@ namespace RenviRel.Management.Statistics
 
 		public int VCAmount
 		{
-			get { return vcAmount; }
+			get { return Sparrow.GetInstance().VcGetAmount(); }
 			set
 			{
-				vcAmount = value;
+				Sparrow.GetInstance().VcAddAmount(value - VCAmount);
 				if (OnVCChanged != null)
-					OnVCChanged(vcAmount);
+					OnVCChanged(value);
 			}
 		}
 
@@ -106,7 +105,6 @@ namespace RenviRel.Management.Statistics
 			this.levels = levels;
 
 			dollars = PlayerPrefs.GetInt(ppKeyDollars);
-			vcAmount = PlayerPrefs.GetInt(ppKeyVC);
 			xp = PlayerPrefs.GetInt(ppKeyXP);
 			touchInputMode = (TouchInputMode)PlayerPrefs.GetInt(ppKeyTouchInputMode);
 		}
@@ -127,7 +125,6 @@ namespace RenviRel.Management.Statistics
 		public void Save()
 		{
 			PlayerPrefs.SetInt(ppKeyDollars, dollars);
-			PlayerPrefs.SetInt(ppKeyVC, vcAmount);
 			PlayerPrefs.SetInt(ppKeyXP, xp);
 			PlayerPrefs.SetInt(ppKeyTouchInputMode, (int)touchInputMode);
 			PlayerPrefs.Save();
@@ -138,7 +135,7 @@ namespace RenviRel.Management.Statistics
 		/// </summary>
 		private int GetAmount(CurrencyType currencyType)
 		{
-			return currencyType == CurrencyType.VC ? vcAmount : dollars;
+			return currencyType == CurrencyType.VC ? VCAmount : dollars;
 		}
 	}
 }

@@ -44,6 +44,14 @@ namespace RenviRel.Management.Statistics
 
 			PlayerProfile = new PlayerProfile(Levels);
 			PlayerProfile.OnLeveledUp += OnLeveledUp;
+			Patches.Ads.AdManager.OnAdRewarded += OnAdRewarded;
+		}
+
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+
+			Patches.Ads.AdManager.OnAdRewarded -= OnAdRewarded;
 		}
 
 		/// <summary>
@@ -74,6 +82,15 @@ namespace RenviRel.Management.Statistics
 				if (OnPlayerLevelingRewardReceived != null)
 					OnPlayerLevelingRewardReceived(reward, level);
 			}
+		}
+
+		/// <summary>
+		/// Sparrow pays an ad's own VC reward straight into its wallet; setting the balance again
+		/// tells the profile's listeners (the profile bar).
+		/// </summary>
+		private void OnAdRewarded(Patches.Ads.AdPlacement adPlacement, Patches.Ads.AdReward reward)
+		{
+			PlayerProfile.VCAmount = PlayerProfile.VCAmount;
 		}
 	}
 }
