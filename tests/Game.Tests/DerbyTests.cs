@@ -517,6 +517,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void StartupMessageTakesFusesRemoteTextOverTheStoredOne()
+		{
+			Host.Reset();
+			PlayerPrefs.SetString("sf-fuse-enabled", "1");
+			FuseSDK.GameConfiguration["cx_msg_text"] = "Season two is here.";
+			try
+			{
+				Scenes.Start();
+				Assert.Contains("text TextMessage: Season two is here.", Show());
+			}
+			finally
+			{
+				FuseSDK.GameConfiguration.Clear();
+			}
+		}
+
+		[Fact]
 		public void TheMapSelectsTheFirstMissionNotYetFinishedInTheTopThreeOfAnOpenGroup()
 		{
 			Host.Reset();

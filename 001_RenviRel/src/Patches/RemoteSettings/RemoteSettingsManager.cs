@@ -1,10 +1,16 @@
+using RenviRel.Management.Settings;
+
 namespace Patches.RemoteSettings
 {
 	/// <summary>
-	/// Access to the remotely configured settings.
+	/// Access to the remotely configured settings: the SettingsManager's lookup (Fuse's remote
+	/// values, then PlayerPrefs, then the default).
 	/// </summary>
 	public static class RemoteSettingsManager
 	{
-		public static readonly PlayerPrefsSettings Settings = new PlayerPrefsSettings();
+		public static SettingsManager Settings
+		{
+			get { return SettingsManager.Instance; }
+		}
 	}
 }

@@ -74,7 +74,7 @@ namespace RenviRel.Gui.Menus.StartupMessage
         /// <returns>The setting value or a default value.</returns>
         public string GetSetting(string settingName, string defaultText)
         {
-            return RemoteSettingsManager.Settings.GetSetting(settingName, defaultText);
+            return RemoteSettingsManager.Settings.GetString(settingName, defaultText);
         }
 
         /// <summary>
