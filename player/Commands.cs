@@ -318,6 +318,10 @@ namespace Player
 				}
 				return "button " + name + (label.Length > 0 ? " (" + label + ")" : "");
 			}
+			if (c is UiButton && !((UiButton)c).interactable)
+			{
+				return "button " + c.name + " (locked)";
+			}
 			if (c is TextMesh && !string.IsNullOrEmpty(((TextMesh)c).text))
 			{
 				return "text " + c.name + ": " + ((TextMesh)c).text.Replace("\n", " / ");

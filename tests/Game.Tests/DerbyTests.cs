@@ -147,6 +147,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMissionIsLockedUntilThePrecedingGroupIsFinishedOrTheDeveloperUnlocksAll()
+		{
+			Start(ToMap);
+			Profile.Dollars = 2000;
+			Assert.Contains("button Steel Crown (locked)", Show());
+			Assert.Equal("No control \"Steel Crown\" on screen.", Commands.Execute("tap Steel Crown"));
+			Do("tap StartButton");
+			Assert.Same(Data.Career[0], MissionManager.Mission);
+
+			Host.Reset();
+			FreshRunAttribute.Begin();
+			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_1", 1);
+			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_2", 2);
+			Scenes.Start();
+			Do(ToMap);
+			Profile.Dollars = 2000;
+			Do("tap Steel Crown", "tap StartButton");
+			Assert.Same(Data.Career[2], MissionManager.Mission);
+
+			Host.Reset();
+			FreshRunAttribute.Begin();
+			Scenes.Start();
+			Do("tap ButtonOK");
+			Manager<MenuManager>.Instance.MenuDatabase.Menus.OfType<MissionSelectMenu>().First().DeveloperUnlockAll = true;
+			Do("tap ButtonCareer", "tap Steel Crown");
+			Assert.Contains("text MissionNameText: Steel Crown", Show());
+		}
+
+		[Fact]
 		public void GarageBrowsesBuysALockedCarSelectsUnlockedOnesAndLeadsToUpgradeAndTheBoostShop()
 		{
 			Start(ToMap);

@@ -27,6 +27,15 @@ namespace RenviRel.Gui.Menus
 			GetComponent<Button>().onClick.AddListener(OnButtonClicked);
 		}
 
+		/// <summary>
+		/// A slot of a group whose preceding group is not finished is locked: its button takes no
+		/// taps, unless the map unlocks all for the developer.
+		/// </summary>
+		void Start()
+		{
+			GetComponent<Button>().interactable = MissionSelectMenu.Instance.DeveloperUnlockAll || GetComponentInParent<MissionSlotGroup>().IsPrecedingGroupFinished();
+		}
+
 		void OnButtonClicked()
 		{
 			if (OnClicked != null)
