@@ -75,7 +75,10 @@ namespace Player
 			Upgrades.Wheels = new[] { Upgrade("wheels_1", new UpgradeLevels { Wheels = 1 }) };
 			CarUpgrade skin = Upgrade("skin_flames", new UpgradeLevels());
 			skin.Skin = new Material((Shader)null) { name = "Flames" };
-			Upgrades.Skins = new[] { skin };
+			CarUpgrade chrome = Upgrade("skin_chrome", new UpgradeLevels());
+			chrome.Skin = new Material((Shader)null) { name = "Chrome" };
+			chrome.SkinTarget = CarSkinTarget.Wheels;
+			Upgrades.Skins = new[] { skin, chrome };
 
 			Boosts = Asset<CarBoostDatabase>("Boosts");
 			Boosts.Boosts = new List<CarBoost> { Boost("armor", "Armor Plating", new UpgradeLevels { Armor = 2 }), Boost("turbo", "Turbo", new UpgradeLevels { Engine = 2 }), Boost("tyres", "Tough Tyres", new UpgradeLevels { Wheels = 2 }), Boost("brakes", "Racing Brakes", new UpgradeLevels { Brakes = 2 }) };

@@ -203,6 +203,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void UpgradeMenuBuysTheNextUpgradeAndPicksOrBuysASkinWhichTheGarageAndTheNextCarCarry()
+		{
+			Start(ToMap);
+			Do("tap StartButton", "tap ButtonUpgrade");
+			Profile.Dollars = 1000;
+			Do("tap ButtonArmor", "tap BoxCoinsButton", "tap YesButton", "tap ButtonArmor");
+			Assert.Contains("bar BarArmor: 20%", Show());
+			Assert.DoesNotContain("BoxCoinsButton", Show());
+
+			Do("tap ButtonBodySkin", "tap BoxVCButton");
+			Assert.IsType<MessageBox>(Top);
+			Do("tap ButtonNo", "tap BoxCoinsButton", "tap YesButton");
+			Assert.Equal(0, Profile.Dollars);
+			Do("tap ButtonBodySkin");
+			Assert.Contains("text TextBodySkin: -", Show());
+			Do("tap ButtonBodySkin");
+			Assert.Contains("text TextBodySkin: Flames", Show());
+			Assert.IsType<CarUpgradeMenu>(Top);
+
+			Do("back");
+			Assert.Contains("bar BarArmor: 20%", Show());
+			Do("tap ButtonNext", "tap ButtonStart");
+			Assert.Equal(10f, Mode.PlayerCar.VehicleDamage.MaxArmor);
+			Assert.Equal("Flames", Mode.PlayerCar.VehicleVisuals.BodyMeshes[0].renderer.material.name);
+		}
+
+		[Fact]
 		public void BoostShopSellsABoostForVcRefundsItAndStartPaysTheFeeAndLoadsTheLevel()
 		{
 			Start("tap ButtonOK", "tap ButtonCareer", "tap Scrapyard Brawl");

@@ -23,9 +23,9 @@ namespace RenviRel.Management.CarManagement
 
         public bool IsUnlocked { get; set; }
 
-        public CarUpgrade SelectedBodySkin { get; private set; }
+        public CarUpgrade SelectedBodySkin { get; set; }
 
-        public CarUpgrade SelectedWheelsSkin { get; private set; }
+        public CarUpgrade SelectedWheelsSkin { get; set; }
 
         public CarSlot(int slotNumber, string playerPrefsKey)
         {
@@ -71,6 +71,19 @@ namespace RenviRel.Management.CarManagement
                 SelectedWheelsSkin != null ? SelectedWheelsSkin.ID : ""
             }));
             PlayerPrefs.Save();
+        }
+
+        /// <summary>
+        /// Bought upgrades and skins are installed; a skin is then owned and can be selected.
+        /// </summary>
+        public bool HasUpgrade(CarUpgrade upgrade)
+        {
+            return installedUpgrades.Contains(upgrade);
+        }
+
+        public void InstallUpgrade(CarUpgrade upgrade)
+        {
+            installedUpgrades.Add(upgrade);
         }
 
         /// <summary>
