@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using RenviRel.AI.Agents.Derby.Base;
 using RenviRel.Gameplay.GameModes.Derby;
@@ -16,6 +17,7 @@ using ZalvaTor.Gui;
 using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Hud;
 using ZalvaTor.Gui.Menus;
+using ZalvaTor.Props.Vehicles.BaseVehicle.Parts;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using Text = UnityEngine.UI.Text;
 using UiButton = UnityEngine.UI.Button;
@@ -284,10 +286,34 @@ namespace Player
 				{
 					text.AppendFormat("car {0}: health {1:0}/{2:0}, armor {3:0}{4}{5}\n", CarName(car), car.VehicleDamage.Health, car.VehicleDamage.MaxHealth,
 						car.VehicleDamage.Armor, car.VehicleDamage.IsBroken ? ", wrecked" : "", car.WheelData.Exists(w => w.IsBroken) ? ", wheels lost" : "");
+					text.Append(Parts(car));
 				}
 				text.Append(Inputs());
 			}
 			return text.ToString().TrimEnd();
+		}
+
+		// The car's breakable parts, each with its health, or broken off; a mesh is dented where it
+		// differs from the prefab's.
+		private static string Parts(AdvancedCar car)
+		{
+			AdvancedCar prefab = Data.Cars.Cars.Find(c => c.ID == car.ID);
+			List<string> parts = new List<string>();
+			for (int i = 0; i < car.BreakableParts.Count; i++)
+			{
+				Transform part = car.BreakableParts[i].Target;
+				Transform original = prefab.BreakableParts[i].Target;
+				VehiclePart vehiclePart = part != null ? part.GetComponent<VehiclePart>() : null;
+				parts.Add(original.name + (vehiclePart == null || vehiclePart.IsBroken ? " broken off" : string.Format(" {0:0}/{1:0}", vehiclePart.Health, vehiclePart.MaxHealth))
+					+ (part != null && Dented(part, original) ? " dented" : ""));
+			}
+			return "  parts: " + string.Join(", ", parts) + (Dented(car.transform, prefab.transform) ? "; body dented" : "") + "\n";
+		}
+
+		private static bool Dented(Transform part, Transform original)
+		{
+			MeshFilter mesh = part.GetComponent<MeshFilter>();
+			return mesh != null && !mesh.sharedMesh.vertices.SequenceEqual(original.GetComponent<MeshFilter>().sharedMesh.vertices);
 		}
 
 		private static string Describe(Component c, List<Component> controls)

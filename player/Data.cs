@@ -17,6 +17,7 @@ using RenviRel.Shop;
 using RenviRel.Shop.VirtualProducts;
 using RenviRel.Social;
 using UnityEngine;
+using ZalvaTor.Props.Vehicles.BaseVehicle;
 using ZalvaTor.Props.Vehicles.BaseVehicle.Components;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar.Components;
@@ -143,7 +144,9 @@ namespace Player
 		}
 
 		// A derby car: a body collider (one damage section) on the Vehicles layer, four wheels (the
-		// rear ones third and fourth), a centre of mass, skinnable meshes and audio.
+		// rear ones third and fourth), a centre of mass, skinnable meshes that dent, audio, and
+		// bumpers and a door that break off (the door jointed and denting). The body mesh is on the
+		// root, whose Rigidbody gets the car's collisions.
 		private static DerbyCar Car(string id, string name, float torque, float health)
 		{
 			GameObject prefab = Host.Prefab(name);
@@ -153,9 +156,12 @@ namespace Player
 			BoxCollider bodyCollider = body.AddComponent<BoxCollider>();
 			bodyCollider.size = new Vector3(2f, 1.2f, 4f);
 			body.AddComponent<BoxColliderSection>();
-			body.AddComponent<MeshFilter>();
-			body.AddComponent<MeshRenderer>();
+			prefab.AddComponent<MeshFilter>().sharedMesh = Mesh(body.transform.localPosition, bodyCollider.size);
+			prefab.AddComponent<MeshRenderer>();
 			DerbyCar car = prefab.AddComponent<DerbyCar>();
+			BreakablePart(car, "FrontBumper", new Vector3(0f, 0.4f, 2.1f), new Vector3(2f, 0.4f, 0.2f), false);
+			BreakablePart(car, "RearBumper", new Vector3(0f, 0.4f, -2.1f), new Vector3(2f, 0.4f, 0.2f), false);
+			BreakablePart(car, "DoorLeft", new Vector3(-1.05f, 0.6f, 0f), new Vector3(0.1f, 0.8f, 1.4f), true);
 			car.ID = id;
 			car.MotorTorque = torque;
 			car.COM = Part(prefab, "COM", new Vector3(0f, 0.3f, 0f)).transform;
@@ -170,7 +176,9 @@ namespace Player
 			damage.Colliders = new List<ColliderDamageModifier> { new ColliderDamageModifier { Collider = bodyCollider, DamageMultiplier = 1f } };
 			damage.MaxHealth = health;
 			DerbyCarVisuals visuals = prefab.AddComponent<DerbyCarVisuals>();
-			visuals.BodyMeshes = new[] { body.GetComponent<MeshFilter>() };
+			visuals.BodyMeshes = new[] { prefab.GetComponent<MeshFilter>() };
+			visuals.DeformMeshes = true;
+			visuals.DeformRadius = 1.5f;
 			visuals.WheelRenderers = wheelRenderers.ToArray();
 			visuals.RoofNumberPlate = Part(prefab, "RoofNumberPlate", Vector3.up * 1.3f);
 			visuals.RoofNumberPlateText = visuals.RoofNumberPlate.AddComponent<TextMesh>();
@@ -178,6 +186,33 @@ namespace Player
 			Part(prefab, "Audio", Vector3.zero).AddComponent<AudioSource>();
 			prefab.AddComponent<VehicleAudio>();
 			return car;
+		}
+
+		// A part of the car that wears and breaks off: a box collider of the given size; a jointed
+		// one is held by a fixed joint and has a mesh that dents.
+		private static void BreakablePart(DerbyCar car, string name, Vector3 position, Vector3 size, bool jointed)
+		{
+			GameObject part = Part(car.gameObject, name, position);
+			part.AddComponent<BoxCollider>().size = size;
+			if (jointed)
+			{
+				part.AddComponent<Rigidbody>();
+				part.AddComponent<FixedJoint>().connectedBody = car.rigidbody;
+				part.AddComponent<MeshFilter>().sharedMesh = Mesh(Vector3.zero, size);
+				part.AddComponent<MeshRenderer>();
+			}
+			car.BreakableParts.Add(new Vehicle.BreakablePart { Target = part.transform, HasJoints = jointed, UseMeshDeformation = jointed });
+		}
+
+		// A blank mesh: the 3 x 3 x 3 points of a grid over the box of the given centre and size.
+		private static Mesh Mesh(Vector3 center, Vector3 size)
+		{
+			Vector3[] vertices = new Vector3[27];
+			for (int i = 0; i < vertices.Length; i++)
+			{
+				vertices[i] = center + Vector3.Scale(size * 0.5f, new Vector3(i % 3 - 1, i / 3 % 3 - 1, i / 9 - 1));
+			}
+			return new Mesh { vertices = vertices };
 		}
 
 		private static ShopProduct Price(string id, int dollars, int vc)

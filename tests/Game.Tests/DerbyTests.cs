@@ -331,6 +331,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CrashesWearAPartUntilItBreaksOffAndDentTheHitMeshes()
+		{
+			StartDerby();
+			Do("crash Player:FrontBumper Rex 50");
+			Assert.Contains("parts: FrontBumper 50/100, RearBumper 100/100, DoorLeft 100/100; body dented", Show());
+
+			Do("crash Player:FrontBumper Rex 50", "crash Player:DoorLeft Duke 30");
+			Assert.Contains("parts: FrontBumper broken off, RearBumper 100/100, DoorLeft 100/100 dented; body dented", Show());
+			Assert.Null(Mode.PlayerCar.transform.Find("FrontBumper"));
+		}
+
+		[Fact]
 		public void CrashMoneyAndFeedbackComeOnlyFromThePlayersHitsOverFiveDamageAndWrecks()
 		{
 			StartDerby();

@@ -354,7 +354,7 @@ namespace Game.Tests
 			Host.Reset();
 			GameObject panel = new GameObject("Panel");
 			panel.AddComponent<BoxCollider>();
-			// The contact lies midway between the boxes' centres, at (0.5, 0, 0).
+			// The contact lies on the panel's box nearest the pole, at (0.5, 0, 0).
 			Vector3[] original = { new Vector3(0.5f, 0f, 0f), new Vector3(0.6f, 0f, 0f), new Vector3(-0.5f, 0f, 0f) };
 			MeshFilter filter = MeshObject(panel, original);
 			MeshDeformer deformer = panel.AddComponent<MeshDeformer>();

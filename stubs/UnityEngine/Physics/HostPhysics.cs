@@ -6,16 +6,16 @@ namespace UnityEngine
 {
 	public static partial class Host
 	{
-		// Delivers OnCollisionEnter to both sides: a sees relativeVelocity, b sees it negated. The one
-		// contact lies midway between the two colliders' bounds centres.
+		// Delivers OnCollisionEnter to both sides: a sees relativeVelocity, b sees it negated. Since
+		// nothing moves the two into touch, each side's one contact lies on its own collider's bounds,
+		// at the point nearest the other's centre.
 		public static void Collide(Collider a, Collider b, Vector3 relativeVelocity)
 		{
 			Vector3 ca = a.bounds.center;
 			Vector3 cb = b.bounds.center;
-			Vector3 point = (ca + cb) * 0.5f;
 			Vector3 normal = (ca - cb).normalized;
-			Collision forA = MakeCollision(a, b, relativeVelocity, point, normal);
-			Collision forB = MakeCollision(b, a, -relativeVelocity, point, -normal);
+			Collision forA = MakeCollision(a, b, relativeVelocity, a.bounds.ClosestPoint(cb), normal);
+			Collision forB = MakeCollision(b, a, -relativeVelocity, b.bounds.ClosestPoint(ca), -normal);
 			Receiver(a).SendMessage("OnCollisionEnter", forA, SendMessageOptions.DontRequireReceiver);
 			Receiver(b).SendMessage("OnCollisionEnter", forB, SendMessageOptions.DontRequireReceiver);
 		}
