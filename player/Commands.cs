@@ -6,6 +6,7 @@ using System.Text;
 using RenviRel.AI.Agents.Derby.Base;
 using RenviRel.Gameplay.GameModes.Derby;
 using RenviRel.Gui.Hud.Components;
+using RenviRel.Gui.Hud.Parts;
 using RenviRel.Gui.Menus;
 using RenviRel.Management;
 using RenviRel.Management.Statistics;
@@ -91,6 +92,12 @@ namespace Player
 			Component control = Find(name);
 			if (control is UiButton)
 			{
+				Vector3 screen = GuiManager.Instance.UiRoot.Camera.WorldToScreenPoint(control.transform.position);
+				Collider hit = Hit(new Vector2(screen.x, screen.y));
+				if (hit != null && MenuIndex(hit) > MenuIndex(control))
+				{
+					return "\"" + name + "\" is covered by \"" + hit.name + "\".";
+				}
 				((UiButton)control).OnPointerClick(new PointerEventData());
 				Host.Run(0.04f);
 				return "";
@@ -165,6 +172,13 @@ namespace Player
 			}
 			Collider hit = Hit(point);
 			return hit != null && hit.gameObject != control.gameObject ? "\"" + control.name + "\" is covered by \"" + hit.name + "\"." : "";
+		}
+
+		// The place in the menu stack of the menu holding c; above them all when none does.
+		private static int MenuIndex(Component c)
+		{
+			Menu menu = c.GetComponentInParent<Menu>();
+			return menu != null ? Manager<MenuManager>.Instance.MenuStack.IndexOf(menu) : int.MaxValue;
 		}
 
 		private static Vector2 Empty()
@@ -355,6 +369,11 @@ namespace Player
 			if (c is Text && ((Text)c).text.Length > 0 && c.GetComponentInParent<UiButton>() == null)
 			{
 				return "text " + c.name + ": " + ((Text)c).text.Replace("\n", " / ");
+			}
+			CarHudPart carHud = c.GetComponentInParent<CarHudPart>();
+			if (carHud != null && c == carHud.NitroRenderer)
+			{
+				return "bar " + c.name + ": " + Mathf.RoundToInt(Mathf.InverseLerp(carHud.NitroAlphaMax, carHud.NitroAlphaMin, carHud.NitroRenderer.material.GetFloat("_Cutoff")) * 100f) + "%";
 			}
 			if (c is Bar)
 			{

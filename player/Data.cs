@@ -144,7 +144,7 @@ namespace Player
 		}
 
 		// A derby car: a body collider (one damage section) on the Vehicles layer, four wheels (the
-		// rear ones third and fourth), a centre of mass, skinnable meshes that dent, audio, and
+		// rear ones third and fourth), a centre of mass, nitro, skinnable meshes that dent, audio, and
 		// bumpers and a door that break off (the door jointed and denting). The body mesh is on the
 		// root, whose Rigidbody gets the car's collisions.
 		private static DerbyCar Car(string id, string name, float torque, float health)
@@ -164,6 +164,7 @@ namespace Player
 			BreakablePart(car, "DoorLeft", new Vector3(-1.05f, 0.6f, 0f), new Vector3(0.1f, 0.8f, 1.4f), true);
 			car.ID = id;
 			car.MotorTorque = torque;
+			car.HasNitro = true;
 			car.COM = Part(prefab, "COM", new Vector3(0f, 0.3f, 0f)).transform;
 			List<MeshRenderer> wheelRenderers = new List<MeshRenderer>();
 			foreach (string wheel in new[] { "WheelFL", "WheelFR", "WheelRL", "WheelRR" })

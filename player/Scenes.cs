@@ -268,9 +268,14 @@ namespace Player
 				MainMenuPrefab(), MissionSelectPrefab(), CarSelectionPrefab(), Build.Prefab<CarUpgradeMenu>("CarUpgradeMenu"),
 				BoostShopPrefab(), ShopPrefab(), MessageBoxPrefab(), pauseMenu,
 				Build.Prefab<GameOverCauseMenu>("GameOverCauseMenu", m => m.CauseRearWheelsGone = Label(m.gameObject, "CauseRearWheelsGone", "Disqualified: both rear wheels lost", false)),
-				Build.Prefab<EndPositionMenu>("EndPositionMenu", m => m.EndPositionSprites = Sprites("1st", "2nd", "3rd", "4th", "5th", "6th")),
+				Build.Prefab<EndPositionMenu>("EndPositionMenu", m =>
+				{
+					m.SupportsBackButton = false;
+					m.EndPositionSprites = Sprites("1st", "2nd", "3rd", "4th", "5th", "6th");
+				}),
 				Build.Prefab<GeneralGameOverMenu>("GeneralGameOverMenu", m =>
 				{
+					m.SupportsBackButton = false;
 					m.RankingsRoot = Build.Child(m.gameObject, "RankingsRoot", new Vector3(0f, -1f, 0f)).AddComponent<GuiComponent>();
 					m.RankingsRoot.childrenSpacing = new Vector3(0f, -0.5f, 0f);
 				}),
@@ -334,6 +339,7 @@ namespace Player
 		{
 			return Build.Prefab<OcMainMenu>("OcMainMenu", m =>
 			{
+				m.SupportsBackButton = false;
 				m.EndlessMission = Data.Endless;
 				TouchInputModeSelector selector = Build.Child<TouchInputModeSelector>(m.gameObject, "TouchInputModeSelector", new Vector3(7.2f, -4.2f, 0f));
 				selector.OptionsRoot = Build.Child(selector.gameObject, "Options").transform;
@@ -416,11 +422,13 @@ namespace Player
 			});
 		}
 
-		// The message box, drawn in front of the menu it opens over.
+		// The message box, drawn in front of the menu it opens over, with a full-screen back that
+		// takes the touches meant for what it covers.
 		private static MessageBox MessageBoxPrefab()
 		{
 			return Build.Prefab<MessageBox>("MessageBox", m =>
 			{
+				Build.Child<BoxCollider>(m.gameObject, "Back", new Vector3(0f, 0f, -0.5f)).size = new Vector3(20f, 12f, 0.1f);
 				m.ContentRoot = Build.Child(m.gameObject, "ContentRoot", new Vector3(0f, 0f, -1f)).transform;
 				m.TitleText = Build.Child<TextMesh>(m.gameObject, "TitleText", new Vector3(0f, 4.8f, -1f));
 			});

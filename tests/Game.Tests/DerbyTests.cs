@@ -444,13 +444,11 @@ namespace Game.Tests
 		{
 			Start(ToShop);
 			Profile.VCAmount = 10;
-			Data.Cars.Cars[0].HasNitro = true;
 			Do("tap ButtonBuy#1", "tap ButtonStart", "wait 3.1");
 			Assert.Contains("bar ArmorBar: 100%", Show());
-			Material nitro = UnityEngine.Object.FindObjectOfType<CarHudPart>().NitroRenderer.material;
-			Assert.Equal(0.1f, nitro.GetFloat("_Cutoff"), 3);
+			Assert.Contains("bar NitroRenderer: 100%", Show());
 			Commands.Execute("hold ButtonNitro 1");
-			Assert.Equal(0.28f, nitro.GetFloat("_Cutoff"), 2);
+			Assert.Contains("bar NitroRenderer: 80%", Show());
 			DerbyHudPart hud = UnityEngine.Object.FindObjectOfType<DerbyHudPart>();
 			Assert.Equal(3, hud.Minimap.GetComponentsInChildren<SpriteRenderer>().Count(r => r.name == "CarArrow"));
 			Assert.Equal(2, hud.CarHealthIndicator.GetComponentsInChildren<SpriteRenderer>().Length);
