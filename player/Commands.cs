@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using RenviRel.AI.Agents.Derby.Base;
 using RenviRel.Gameplay.GameModes.Derby;
+using RenviRel.Gui.Components;
 using RenviRel.Gui.Hud.Components;
 using RenviRel.Gui.Hud.Parts;
 using RenviRel.Gui.Menus;
@@ -197,7 +198,8 @@ namespace Player
 		}
 
 		// What is on screen, in order: the open menus from the top one down (the HUD when none is
-		// open, since a menu covers it), the profile bar.
+		// open, since a menu covers it), the profile bar, the upgrade notice while more than halfway
+		// in.
 		private static List<Transform> Roots()
 		{
 			List<Transform> roots = new List<Transform>();
@@ -213,6 +215,12 @@ namespace Player
 			if (PlayerProfileBar.Instance != null)
 			{
 				roots.Add(PlayerProfileBar.Instance.transform);
+			}
+			UpgradeInstalledNotifier notifier = UnityEngine.Object.FindObjectOfType<UpgradeInstalledNotifier>();
+			Vector2 panel = notifier != null ? notifier.SlidePanel.GetComponent<RectTransform>().anchoredPosition : Vector2.zero;
+			if (notifier != null && Vector2.Distance(panel, notifier.SlidePanel.ShownPosition) < Vector2.Distance(panel, notifier.SlidePanel.HiddenPosition))
+			{
+				roots.Add(notifier.transform);
 			}
 			return roots.FindAll(root => root != null && root.gameObject.activeInHierarchy);
 		}

@@ -22,6 +22,7 @@ using RenviRel.Management;
 using RenviRel.Management.Settings;
 using RenviRel.Management.Statistics;
 using RenviRel.Shop;
+using RenviRel.Shop.Gui;
 using RenviRel.Social;
 using RenviRel.Social.Services;
 using UnityEngine;
@@ -251,10 +252,22 @@ namespace Player
 			startupMenu = Build.Prefab<StartupMessageMenu>("StartupMessageMenu");
 			pauseMenu = Build.Prefab<PauseMenu>("PauseMenu");
 			profileBar = Build.Prefab<PlayerProfileBar>("PlayerProfileBar", null, true);
-			notifier = Build.Prefab<UpgradeInstalledNotifier>("UpgradeInstalledNotifier", null, true);
+			notifier = Build.Prefab<UpgradeInstalledNotifier>("UpgradeInstalledNotifier", n =>
+			{
+				n.SlidePanel = Build.Child<RectTransform>(n.gameObject, "SlidePanel").gameObject.AddComponent<SlidePanel>();
+				n.SlidePanel.HiddenPosition = new Vector2(0f, 200f);
+				n.SlidePanel.ShownPosition = new Vector2(0f, -60f);
+				n.SlidePanel.GetComponent<RectTransform>().anchoredPosition = n.SlidePanel.HiddenPosition;
+				Build.Child<UnityEngine.UI.Text>(n.SlidePanel.gameObject, "TextNotice").text = "Upgrade installed!";
+			}, true);
 			buyConfirmation = Build.Prefab<BuyConfirmationMessageBoxContent>("BuyConfirmation");
 			rewardReceived = Build.Prefab<RewardReceivedMessageBoxContent>("RewardReceived");
 			levelUpReward = Build.Prefab<LevelUpRewardMessageBoxContent>("LevelUpReward");
+			foreach (CurrencyBox box in new[] { buyConfirmation.CurrencyBox, rewardReceived.CurrencyBox, levelUpReward.CurrencyBox })
+			{
+				box.IconDollars = Data.Sprite("Dollars");
+				box.IconVC = Data.Sprite("Diamonds");
+			}
 			analytics = Host.Prefab("GameAnalytics").AddComponent<GameAnalyticsIntegration>();
 			gameServices = new GameService[]
 			{

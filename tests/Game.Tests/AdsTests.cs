@@ -103,7 +103,7 @@ namespace Game.Tests
 			Play("tap Collect reward");
 			Assert.Equal(timeScale, Time.timeScale);
 			Assert.Equal(14, PlayerProfile.Instance.VCAmount);
-			Assert.Contains("text AmountText: 4", Commands.Execute("show"));
+			Assert.Contains("text AmountText: 4\n  image Icon: Diamonds", Commands.Execute("show"));
 
 			Play("tap ButtonOK", Earn, "tap Skip Ad");
 			Assert.DoesNotContain("Test Ad (Rewarded)", GUI.Drawn);
@@ -126,7 +126,7 @@ namespace Game.Tests
 			Play(Earn, "tap Collect reward");
 			Assert.Equal(24, PlayerProfile.Instance.VCAmount);
 			Assert.Equal(dollars + 250, PlayerProfile.Instance.Dollars);
-			Assert.Contains("text AmountText: 250", Commands.Execute("show"));
+			Assert.Contains("text AmountText: 250\n  image Icon: Dollars", Commands.Execute("show"));
 		}
 
 		[Fact]
@@ -198,6 +198,10 @@ namespace Game.Tests
 				GoogleIAB.PayForTesting = false;
 			}
 			Assert.True(AdManager.Instance.AdsRemoved);
+			Play("wait 0.5");
+			Assert.Contains("text TextNotice: Upgrade installed!", Commands.Execute("show"));
+			Play("wait 2");
+			Assert.DoesNotContain("TextNotice", Commands.Execute("show"));
 			Play("back");
 
 			Play(ToGameOver);
