@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using RenviRel.AI.Agents.Derby.Base;
 using RenviRel.Gameplay.GameModes.Derby;
@@ -20,6 +21,7 @@ using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Hud;
 using ZalvaTor.Gui.Menus;
 using ZalvaTor.Props.Vehicles.BaseVehicle.Parts;
+using ZalvaTor.Tools.StateMachine;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using Text = UnityEngine.UI.Text;
 using UiButton = UnityEngine.UI.Button;
@@ -309,6 +311,10 @@ namespace Player
 					text.AppendFormat("car {0}: health {1:0}/{2:0}, armor {3:0}{4}{5}\n", CarName(car), car.VehicleDamage.Health, car.VehicleDamage.MaxHealth,
 						car.VehicleDamage.Armor, car.VehicleDamage.IsBroken ? ", wrecked" : "", car.WheelData.Exists(w => w.IsBroken) ? ", wheels lost" : "");
 					text.Append(Parts(car));
+					if (car.GetComponent<DerbyCarAI>() != null)
+					{
+						text.Append(Bot(car.GetComponent<DerbyCarAI>()));
+					}
 				}
 				text.Append(Inputs());
 			}
@@ -411,7 +417,20 @@ namespace Player
 			{
 				return "";
 			}
-			return string.Format(CultureInfo.InvariantCulture, "player inputs: motor {0:0.00}, brake {1:0.00}, steer {2:0.0} degrees\n", car.MotorInput, car.BrakeInput, car.SteerInputAngle);
+			return "player inputs: " + Drive(car) + "\n";
+		}
+
+		private static string Drive(AdvancedCar car)
+		{
+			return string.Format(CultureInfo.InvariantCulture, "motor {0:0.00}, brake {1:0.00}, steer {2:0.0} degrees", car.MotorInput, car.BrakeInput, car.SteerInputAngle);
+		}
+
+		// A bot's state (its state machine keeps it to itself), target and inputs.
+		private static string Bot(DerbyCarAI ai)
+		{
+			object state = typeof(StateMachine<DerbyCarAI>).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ai.StateMachine);
+			AdvancedCar target = ai.Target != null ? ai.Target.GetComponent<AdvancedCar>() : null;
+			return "  ai: state " + (state != null ? state.GetType().Name : "-") + ", target " + (target != null ? CarName(target) : "-") + ", " + Drive(ai.Car) + "\n";
 		}
 
 		// A car of the level by name ("Player", the driver's name, or the name the game gave it),

@@ -388,7 +388,7 @@ namespace Game.Tests
 			Profile.Dollars = 250;
 			Do("tap StartButton", "tap ButtonNext", "tap ButtonStart", "wait 3.1");
 			Do("crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50");
-			Do("tap ButtonNext", "tap Skip Ad", "wait 1");
+			Do("back", "tap ButtonNext", "tap Skip Ad", "wait 1", "back");
 			Assert.IsType<GeneralGameOverMenu>(Top);
 			Assert.Contains("text TextPosition: 4", Show());
 			Assert.Equal(75, Profile.Dollars);
@@ -408,6 +408,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheBackKeyLeavesTheMainMenuOpenAndABoxTakesTheTouchesMeantForWhatItCovers()
+		{
+			Start("tap ButtonOK", "back", "back");
+			Assert.IsType<OcMainMenu>(Top);
+
+			Do("tap ButtonCareer", "tap Scrapyard Brawl", "tap StartButton");
+			Assert.Equal("\"Rookie Rumble\" is covered by \"Back\".", Commands.Execute("tap Rookie Rumble"));
+			Assert.IsType<MessageBox>(Top);
+			Do("tap ButtonNo");
+			Profile.Dollars = 5000;
+			Do("tap ButtonGarage", "tap ButtonNextCar", "tap BoxCoinsButton");
+			Assert.Equal("\"ButtonNextCar\" is covered by \"Back\".", Commands.Execute("tap ButtonNextCar"));
+			Do("tap YesButton");
+			Assert.Equal("Bulldog", GarageManager.Instance.SelectedCarSlot.Car.name);
+		}
+
+		[Fact]
 		public void BotsTargetACarApproachChargeWhenCloseAndBackOutWhenStuck()
 		{
 			StartDerby();
@@ -423,6 +440,7 @@ namespace Game.Tests
 
 			Do("wait 2");
 			Assert.Equal(-1f, rex.Car.MotorInput);
+			Assert.Matches(@"car Rex: .*\n  parts: .*\n  ai: state UnstuckState, target \w+, motor -1\.00", Show());
 			Do("wait 1.5");
 			Assert.Equal(1f, rex.Car.MotorInput);
 		}
