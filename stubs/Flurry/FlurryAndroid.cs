@@ -1,5 +1,5 @@
-// Stand-in for Prime31's Flurry Android plugin (FlurryAndroid): keeps and logs the session and the
-// events it is sent.
+// Stand-in for Prime31's Flurry Android plugin (FlurryAndroid): keeps and logs the session, and
+// logs the events it is sent.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,11 +9,6 @@ public static class FlurryAndroid
 	/// The API key of the running session; null when none runs.
 	/// </summary>
 	public static string SessionApiKey { get; private set; }
-
-	/// <summary>
-	/// The events logged, in order, each with its parameters.
-	/// </summary>
-	public static readonly List<KeyValuePair<string, Dictionary<string, string>>> Events = new List<KeyValuePair<string, Dictionary<string, string>>>();
 
 	public static void onStartSession(string apiKey, bool enableTestAds, bool enableAds)
 	{
@@ -29,7 +24,6 @@ public static class FlurryAndroid
 
 	public static void logEvent(string eventName, Dictionary<string, string> parameters)
 	{
-		Events.Add(new KeyValuePair<string, Dictionary<string, string>>(eventName, parameters));
 		Debug.Log("Flurry: event " + eventName);
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Input: keys and one pointer (the mouse and a single touch) as the host
 // set them (Host.SetKey, Host.SetPointer), read once at the start of each frame, so Down/Up hold
-// for the one frame where the state changed.
+// for the one frame where the state changed; the device's acceleration in g as the host set it
+// (Host.SetAcceleration).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,6 +34,7 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> hostKeys = new HashSet<KeyCode>();
 		internal static Vector2 hostPointer;
 		internal static bool hostDown;
+		internal static Vector3 hostAcceleration;
 		private static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> lastKeys = new HashSet<KeyCode>();
 		private static Vector2 pointer;
@@ -69,6 +71,11 @@ namespace UnityEngine
 			return !keys.Contains(key) && lastKeys.Contains(key);
 		}
 
+		public static Vector3 acceleration
+		{
+			get { return hostAcceleration; }
+		}
+
 		public static Vector3 mousePosition
 		{
 			get { return pointer; }
@@ -95,11 +102,6 @@ namespace UnityEngine
 			get { return down || lastDown ? 1 : 0; }
 		}
 
-		public static Touch[] touches
-		{
-			get { return touchCount == 1 ? new[] { GetTouch(0) } : new Touch[0]; }
-		}
-
 		public static Touch GetTouch(int index)
 		{
 			if (index < 0 || index >= touchCount)
@@ -108,6 +110,14 @@ namespace UnityEngine
 			}
 			TouchPhase phase = !lastDown ? TouchPhase.Began : !down ? TouchPhase.Ended : pointer != lastPointer ? TouchPhase.Moved : TouchPhase.Stationary;
 			return new Touch { fingerId = 0, position = pointer, phase = phase };
+		}
+	}
+
+	public static partial class Host
+	{
+		public static void SetAcceleration(Vector3 acceleration)
+		{
+			Input.hostAcceleration = acceleration;
 		}
 	}
 }

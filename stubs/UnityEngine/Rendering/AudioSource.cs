@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioSource: plays nothing; isPlaying is true from Play to Stop.
+// Stand-in for UnityEngine.AudioSource: plays nothing; isPlaying is true from Play on.
 using System;
 
 namespace UnityEngine
@@ -9,8 +9,6 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
-		public bool loop { get; set; }
 
 		public bool isPlaying
 		{
@@ -20,11 +18,6 @@ namespace UnityEngine
 		public void Play()
 		{
 			playing = true;
-		}
-
-		public void Stop()
-		{
-			playing = false;
 		}
 	}
 }

@@ -7,10 +7,5 @@ namespace UnityEngine
 		private Shader()
 		{
 		}
-
-		public static Shader Find(string name)
-		{
-			return new Shader { name = name };
-		}
 	}
 }

@@ -4,10 +4,6 @@ namespace UnityEngine
 {
 	public partial class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public float pixelsPerUnit { get; private set; }
-
 		// The local box of the sprite: its rect in world units, placed around the pivot.
 		public Bounds bounds { get; private set; }
 
@@ -20,7 +16,7 @@ namespace UnityEngine
 		{
 			Vector3 size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
 			Vector3 center = new Vector3((0.5f - pivot.x) * size.x, (0.5f - pivot.y) * size.y, 0f);
-			return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, bounds = new Bounds(center, size) };
+			return new Sprite { bounds = new Bounds(center, size) };
 		}
 	}
 }

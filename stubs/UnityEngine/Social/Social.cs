@@ -82,4 +82,13 @@ namespace UnityEngine
 			}
 		}
 	}
+
+	public static partial class Host
+	{
+		// Whether later sign-ins succeed; true again after Reset (Social.Reset).
+		public static void SetSocialSignIn(bool succeeds)
+		{
+			Social.signInSucceeds = succeeds;
+		}
+	}
 }
