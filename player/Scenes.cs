@@ -365,9 +365,10 @@ namespace Player
 					option.SpriteRendererStatus = Build.Child<SpriteRenderer>(option.gameObject, "Status");
 					option.SpriteRendererStatus.sprite = Data.Sprite("selected");
 				}
-				GameObject facebook = Build.Child(m.gameObject, "FacebookIcon", new Vector3(-7.2f, -4.2f, 0f));
-				Build.Add(facebook, typeof(Button));
-				facebook.AddComponent<SfFacebookIcon>();
+				PersistentCall facebook = Build.Child<PersistentCall>(m.gameObject, "FacebookIcon");
+				facebook.Button = facebook.gameObject.AddComponent<NpButton>();
+				facebook.Target = facebook.gameObject.AddComponent<SfFacebookIcon>();
+				facebook.Method = "OnClick";
 				PersistentCall call = Build.Child<PersistentCall>(m.gameObject, "ButtonTouchMode");
 				call.Button = call.gameObject.AddComponent<NpButton>();
 				call.Target = selector;

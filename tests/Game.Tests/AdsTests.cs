@@ -348,7 +348,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(Host.Log, line => line.StartsWith("Log: OpenURL"));
 
 			Sparrow.GetInstance().enabled = true;
-			Play("tap FacebookIcon");
+			Play("wait 0.1", "tap FacebookIcon");
 			Assert.Equal("http://www.studio.example/facebook", Host.OpenedUrl);
 		}
 
