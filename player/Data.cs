@@ -134,15 +134,6 @@ namespace Player
 			return asset;
 		}
 
-		private static GameObject Part(GameObject parent, string name, Vector3 position)
-		{
-			GameObject part = new GameObject(name);
-			part.transform.parent = parent.transform;
-			part.transform.localPosition = position;
-			part.layer = parent.layer;
-			return part;
-		}
-
 		// A derby car: a body collider (one damage section) on the Vehicles layer, four wheels (the
 		// rear ones third and fourth), a centre of mass, nitro, skinnable meshes that dent, audio, and
 		// bumpers and a door that break off (the door jointed and denting). The body mesh is on the
@@ -152,7 +143,7 @@ namespace Player
 			GameObject prefab = Host.Prefab(name);
 			prefab.layer = LayerMask.NameToLayer("Vehicles");
 			prefab.AddComponent<Rigidbody>();
-			GameObject body = Part(prefab, "Body", new Vector3(0f, 0.6f, 0f));
+			GameObject body = Build.Child(prefab, "Body", new Vector3(0f, 0.6f, 0f));
 			BoxCollider bodyCollider = body.AddComponent<BoxCollider>();
 			bodyCollider.size = new Vector3(2f, 1.2f, 4f);
 			body.AddComponent<BoxColliderSection>();
@@ -165,11 +156,11 @@ namespace Player
 			car.ID = id;
 			car.MotorTorque = torque;
 			car.HasNitro = true;
-			car.COM = Part(prefab, "COM", new Vector3(0f, 0.3f, 0f)).transform;
+			car.COM = Build.Child(prefab, "COM", new Vector3(0f, 0.3f, 0f)).transform;
 			List<MeshRenderer> wheelRenderers = new List<MeshRenderer>();
 			foreach (string wheel in new[] { "WheelFL", "WheelFR", "WheelRL", "WheelRR" })
 			{
-				GameObject w = Part(prefab, wheel, new Vector3(wheel.EndsWith("L") ? -0.9f : 0.9f, 0.4f, wheel[5] == 'F' ? 1.4f : -1.4f));
+				GameObject w = Build.Child(prefab, wheel, new Vector3(wheel.EndsWith("L") ? -0.9f : 0.9f, 0.4f, wheel[5] == 'F' ? 1.4f : -1.4f));
 				car.WheelData.Add(new WheelData { Collider = w.AddComponent<WheelCollider>() });
 				wheelRenderers.Add(w.AddComponent<MeshRenderer>());
 			}
@@ -181,10 +172,10 @@ namespace Player
 			visuals.DeformMeshes = true;
 			visuals.DeformRadius = 1.5f;
 			visuals.WheelRenderers = wheelRenderers.ToArray();
-			visuals.RoofNumberPlate = Part(prefab, "RoofNumberPlate", Vector3.up * 1.3f);
+			visuals.RoofNumberPlate = Build.Child(prefab, "RoofNumberPlate", Vector3.up * 1.3f);
 			visuals.RoofNumberPlateText = visuals.RoofNumberPlate.AddComponent<TextMesh>();
 			prefab.AddComponent<CarConfigurator>();
-			Part(prefab, "Audio", Vector3.zero).AddComponent<AudioSource>();
+			Build.Child(prefab, "Audio", Vector3.zero).AddComponent<AudioSource>();
 			prefab.AddComponent<VehicleAudio>();
 			return car;
 		}
@@ -193,7 +184,7 @@ namespace Player
 		// one is held by a fixed joint and has a mesh that dents.
 		private static void BreakablePart(DerbyCar car, string name, Vector3 position, Vector3 size, bool jointed)
 		{
-			GameObject part = Part(car.gameObject, name, position);
+			GameObject part = Build.Child(car.gameObject, name, position);
 			part.AddComponent<BoxCollider>().size = size;
 			if (jointed)
 			{
@@ -267,7 +258,7 @@ namespace Player
 			return driver;
 		}
 
-		private static PlayerProfileManager.PlayerLevel Level(int xp, int rewardVC)
+		public static PlayerProfileManager.PlayerLevel Level(int xp, int rewardVC)
 		{
 			return new PlayerProfileManager.PlayerLevel { XP = xp, RewardVC = rewardVC };
 		}
@@ -280,7 +271,7 @@ namespace Player
 			mode.SpawnPoints = new Transform[6];
 			for (int i = 0; i < mode.SpawnPoints.Length; i++)
 			{
-				Transform point = Part(mode.gameObject, "SpawnPoint" + (i + 1), Quaternion.Euler(0f, i * 60f, 0f) * new Vector3(0f, 0.5f, -20f)).transform;
+				Transform point = Build.Child(mode.gameObject, "SpawnPoint" + (i + 1), Quaternion.Euler(0f, i * 60f, 0f) * new Vector3(0f, 0.5f, -20f)).transform;
 				point.rotation = Quaternion.Euler(0f, i * 60f, 0f);
 				mode.SpawnPoints[i] = point;
 			}

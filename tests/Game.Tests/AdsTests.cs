@@ -7,6 +7,7 @@ using RenviRel.Analytics;
 using RenviRel.Management.Statistics;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestKit;
 using ZalvaTor.Gui;
 using AdManager = RenviRel.Ads.AdManager;
 
@@ -51,15 +52,6 @@ namespace Game.Tests
 		private static void SetStatic(Type type, string field, object value)
 		{
 			type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
-		}
-
-		// Each command must reach its control.
-		private static void Play(params string[] commands)
-		{
-			foreach (string command in commands)
-			{
-				Assert.Equal("", Commands.Execute(command));
-			}
 		}
 
 		// The game from the start, at the main menu.

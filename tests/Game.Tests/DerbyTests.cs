@@ -20,6 +20,7 @@ using RenviRel.Management;
 using RenviRel.Management.Statistics;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestKit;
 using ZalvaTor.Core;
 using ZalvaTor.Core.Managers;
 using ZalvaTor.Gameplay.GameMode;
@@ -38,20 +39,11 @@ namespace Game.Tests
 		private static readonly string[] ToMap = { "tap ButtonOK", "tap ButtonCareer" };
 		private static readonly string[] ToShop = { "tap ButtonOK", "tap ButtonCareer", "tap StartButton", "tap ButtonNext" };
 
-		// Each command must be understood and find its control.
-		private static void Do(params string[] lines)
-		{
-			foreach (string line in lines)
-			{
-				Assert.Equal("", Commands.Execute(line));
-			}
-		}
-
 		private static void Start(params string[] lines)
 		{
 			Host.Reset();
 			Scenes.Start();
-			Do(lines);
+			Play(lines);
 		}
 
 		private static Menu Top
@@ -83,7 +75,7 @@ namespace Game.Tests
 		private static void StartDerby()
 		{
 			Start(ToShop);
-			Do("tap ButtonStart", "wait 3.1");
+			Play("tap ButtonStart", "wait 3.1");
 		}
 
 		[Fact]
@@ -93,11 +85,11 @@ namespace Game.Tests
 			Assert.IsType<StartupMessageMenu>(Top);
 			Assert.Contains("text TextMessage: By playing you accept the terms of use.", Show());
 
-			Do("tap ButtonMoreInfo");
+			Play("tap ButtonMoreInfo");
 			Assert.Equal("http://www.studio.example/terms", Host.OpenedUrl);
 			Assert.Equal("Startup", Application.loadedLevelName);
 
-			Do("tap ButtonOK");
+			Play("tap ButtonOK");
 			Assert.Equal("MainMenu", Application.loadedLevelName);
 			Assert.IsType<OcMainMenu>(Top);
 		}
@@ -112,7 +104,7 @@ namespace Game.Tests
 			Assert.IsType<OcMainMenu>(Top);
 			Assert.NotNull(PlayerProfileBar.Instance);
 
-			Do("tap ButtonEndless");
+			Play("tap ButtonEndless");
 			CarSelectionMenu garage = Assert.IsType<CarSelectionMenu>(Top);
 			Assert.Same(Data.Endless, MissionManager.Mission);
 			Assert.True(garage.HeaderEndless.gameObject.activeSelf);
@@ -127,19 +119,19 @@ namespace Game.Tests
 			Assert.IsType<MissionSelectMenu>(Top);
 			Assert.Contains("text MissionNameText: Rookie Rumble", Show());
 
-			Do("tap Scrapyard Brawl");
+			Play("tap Scrapyard Brawl");
 			string shown = Show();
 			Assert.Contains("text MissionNameText: Scrapyard Brawl", shown);
 			Assert.Contains("text EarningsText: 1200", shown);
 			Assert.Contains("text EntryFeeText: 250", shown);
 
-			Do("tap StartButton");
+			Play("tap StartButton");
 			Assert.IsType<MessageBox>(Top);
 			Assert.NotSame(Data.Career[1], MissionManager.Mission);
 
-			Do("tap ButtonNo");
+			Play("tap ButtonNo");
 			Profile.Dollars = 250;
-			Do("tap StartButton");
+			Play("tap StartButton");
 			CarSelectionMenu garage = Assert.IsType<CarSelectionMenu>(Top);
 			Assert.Same(Data.Career[1], MissionManager.Mission);
 			Assert.True(garage.ButtonNext.gameObject.activeSelf);
@@ -153,7 +145,7 @@ namespace Game.Tests
 			Profile.Dollars = 2000;
 			Assert.Contains("button Steel Crown (locked)", Show());
 			Assert.Equal("No control \"Steel Crown\" on screen.", Commands.Execute("tap Steel Crown"));
-			Do("tap StartButton");
+			Play("tap StartButton");
 			Assert.Same(Data.Career[0], MissionManager.Mission);
 
 			Host.Reset();
@@ -161,17 +153,17 @@ namespace Game.Tests
 			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_1", 1);
 			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_2", 2);
 			Scenes.Start();
-			Do(ToMap);
+			Play(ToMap);
 			Profile.Dollars = 2000;
-			Do("tap Steel Crown", "tap StartButton");
+			Play("tap Steel Crown", "tap StartButton");
 			Assert.Same(Data.Career[2], MissionManager.Mission);
 
 			Host.Reset();
 			FreshRunAttribute.Begin();
 			Scenes.Start();
-			Do("tap ButtonOK");
+			Play("tap ButtonOK");
 			Manager<MenuManager>.Instance.MenuDatabase.Menus.OfType<MissionSelectMenu>().First().DeveloperUnlockAll = true;
-			Do("tap ButtonCareer", "tap Steel Crown");
+			Play("tap ButtonCareer", "tap Steel Crown");
 			Assert.Contains("text MissionNameText: Steel Crown", Show());
 		}
 
@@ -179,7 +171,7 @@ namespace Game.Tests
 		public void GarageBrowsesBuysALockedCarSelectsUnlockedOnesAndLeadsToUpgradeAndTheBoostShop()
 		{
 			Start(ToMap);
-			Do("tap StartButton", "tap ButtonNextCar");
+			Play("tap StartButton", "tap ButtonNextCar");
 			CarSelectionMenu garage = Assert.IsType<CarSelectionMenu>(Top);
 			GarageManager cars = GarageManager.Instance;
 			Assert.Equal("Bulldog", garage.TextCarName.text);
@@ -188,17 +180,17 @@ namespace Game.Tests
 			Assert.Equal(1, cars.SelectedCarSlot.SlotNumber);
 
 			Profile.Dollars = 1600;
-			Do("tap BoxCoinsButton", "tap YesButton");
+			Play("tap BoxCoinsButton", "tap YesButton");
 			Assert.True(cars.CarSlots[1].IsUnlocked);
 			Assert.Equal(100, Profile.Dollars);
 			Assert.Equal(2, cars.SelectedCarSlot.SlotNumber);
 			Assert.True(garage.ButtonNext.gameObject.activeSelf);
 
-			Do("tap ButtonPreviousCar");
+			Play("tap ButtonPreviousCar");
 			Assert.Equal(1, cars.SelectedCarSlot.SlotNumber);
-			Do("tap ButtonNextCar", "tap ButtonUpgrade");
+			Play("tap ButtonNextCar", "tap ButtonUpgrade");
 			Assert.Same(cars.CarSlots[1], Assert.IsType<CarUpgradeMenu>(Top).CarSlot);
-			Do("back", "tap ButtonNext");
+			Play("back", "tap ButtonNext");
 			Assert.IsType<BoostShopMenu>(Top);
 		}
 
@@ -206,25 +198,25 @@ namespace Game.Tests
 		public void UpgradeMenuBuysTheNextUpgradeAndPicksOrBuysASkinWhichTheGarageAndTheNextCarCarry()
 		{
 			Start(ToMap);
-			Do("tap StartButton", "tap ButtonUpgrade");
+			Play("tap StartButton", "tap ButtonUpgrade");
 			Profile.Dollars = 1000;
-			Do("tap ButtonArmor", "tap BoxCoinsButton", "tap YesButton", "tap ButtonArmor");
+			Play("tap ButtonArmor", "tap BoxCoinsButton", "tap YesButton", "tap ButtonArmor");
 			Assert.Contains("bar BarArmor: 20%", Show());
 			Assert.DoesNotContain("BoxCoinsButton", Show());
 
-			Do("tap ButtonBodySkin", "tap BoxVCButton");
+			Play("tap ButtonBodySkin", "tap BoxVCButton");
 			Assert.IsType<MessageBox>(Top);
-			Do("tap ButtonNo", "tap BoxCoinsButton", "tap YesButton");
+			Play("tap ButtonNo", "tap BoxCoinsButton", "tap YesButton");
 			Assert.Equal(0, Profile.Dollars);
-			Do("tap ButtonBodySkin");
+			Play("tap ButtonBodySkin");
 			Assert.Contains("text TextBodySkin: -", Show());
-			Do("tap ButtonBodySkin");
+			Play("tap ButtonBodySkin");
 			Assert.Contains("text TextBodySkin: Flames", Show());
 			Assert.IsType<CarUpgradeMenu>(Top);
 
-			Do("back");
+			Play("back");
 			Assert.Contains("bar BarArmor: 20%", Show());
-			Do("tap ButtonNext", "tap ButtonStart");
+			Play("tap ButtonNext", "tap ButtonStart");
 			Assert.Equal(10f, Mode.PlayerCar.VehicleDamage.MaxArmor);
 			Assert.Equal("Flames", Mode.PlayerCar.VehicleVisuals.BodyMeshes[0].renderer.material.name);
 		}
@@ -234,22 +226,22 @@ namespace Game.Tests
 		{
 			Start("tap ButtonOK", "tap ButtonCareer", "tap Scrapyard Brawl");
 			Profile.Dollars = 300;
-			Do("tap StartButton", "tap ButtonNext");
+			Play("tap StartButton", "tap ButtonNext");
 			Profile.VCAmount = 15;
-			Do("tap ButtonBuy#2");
+			Play("tap ButtonBuy#2");
 			Assert.Equal("Turbo", GarageManager.Instance.BoostStorage.Boosts[0].Name);
 			Assert.Equal(5, Profile.VCAmount);
-			Do("tap Button#1");
+			Play("tap Button#1");
 			Assert.Null(GarageManager.Instance.BoostStorage.Boosts[0]);
 			Assert.Equal(15, Profile.VCAmount);
 
 			Profile.Dollars = 249;
-			Do("tap ButtonStart");
+			Play("tap ButtonStart");
 			Assert.IsType<MessageBox>(Top);
 			Assert.Equal("MainMenu", Application.loadedLevelName);
-			Do("tap ButtonNo");
+			Play("tap ButtonNo");
 			Profile.Dollars = 300;
-			Do("tap ButtonStart");
+			Play("tap ButtonStart");
 			Assert.Equal("TheCity", Application.loadedLevelName);
 			Assert.Equal(50, Profile.Dollars);
 			Assert.Equal(50, PlayerPrefs.GetInt("PROFILE_DOLLARS"));
@@ -261,14 +253,14 @@ namespace Game.Tests
 		{
 			Start(ToShop);
 			Profile.VCAmount = 25;
-			Do("tap ButtonBuy#1", "tap ButtonBuy#1", "tap ButtonBuy#1");
+			Play("tap ButtonBuy#1", "tap ButtonBuy#1", "tap ButtonBuy#1");
 			Assert.Contains("Insufficient <color=#00FFFFFF>Diamonds</color>", Show());
 			Assert.Equal(5, Profile.VCAmount);
 			Assert.Null(GarageManager.Instance.BoostStorage.Boosts[2]);
 
-			Do("tap ButtonNo");
+			Play("tap ButtonNo");
 			Profile.VCAmount = 10;
-			Do("tap ButtonBuy#1", "tap ButtonBuy#1");
+			Play("tap ButtonBuy#1", "tap ButtonBuy#1");
 			Assert.Contains("No empty boost slots left.", Show());
 			Assert.Equal(0, Profile.VCAmount);
 			Assert.Equal(new[] { "Armor Plating", "Turbo", "Tough Tyres" }, GarageManager.Instance.BoostStorage.Boosts.Select(b => b.Name));
@@ -278,13 +270,13 @@ namespace Game.Tests
 		public void CountdownHoldsTheCarsThenReleasesThem()
 		{
 			Start(ToShop);
-			Do("tap ButtonStart", "wait 1");
+			Play("tap ButtonStart", "wait 1");
 			Assert.False(Mode.IsCountdownFinished);
 			Assert.All(Mode.AICars, ai => Assert.False(ai.enabled));
 			Assert.False(WorldManager.Instance.MainPlayer.ProcessInput);
 			Assert.Contains("motor 0.00, brake 1.00", Commands.Execute("hold ButtonPedalAccel 0.5"));
 
-			Do("wait 1.6");
+			Play("wait 1.6");
 			Assert.True(Mode.IsCountdownFinished);
 			Assert.All(Mode.AICars, ai => Assert.True(ai.enabled));
 			Assert.Contains("motor 1.00, brake 0.00", Commands.Execute("hold ButtonPedalAccel 0.1"));
@@ -298,10 +290,10 @@ namespace Game.Tests
 			Assert.Equal(3, Mode.SpawnedCars.Count);
 			Assert.Equal(0.6f, Bot("Rex").MotorInput, 3);
 
-			Do("crash Player Rex 50", "crash Player Rex 50", "crash Player Rex 50", "crash Duke Rex 50");
+			Play("crash Player Rex 50", "crash Player Rex 50", "crash Player Rex 50", "crash Duke Rex 50");
 			Assert.True(Bot("Rex").VehicleDamage.IsBroken);
 			Assert.False(Mode.HasFinished);
-			Do("crash Rex Duke 50", "crash Rex Duke 50", "crash Rex Duke 50", "crash Rex Duke 50", "crash Rex Duke 50");
+			Play("crash Rex Duke 50", "crash Rex Duke 50", "crash Rex Duke 50", "crash Rex Duke 50", "crash Rex Duke 50");
 
 			Assert.True(Mode.PlayerWon);
 			Assert.Equal(new[] { Mode.PlayerCar, Bot("Duke"), Bot("Rex") }, Mode.Rankings);
@@ -318,8 +310,8 @@ namespace Game.Tests
 			Start(ToShop);
 			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_1", 2);
 			Profile.VCAmount = 10;
-			Do("tap ButtonBuy#4", "tap ButtonStart", "wait 3.1");
-			Do("crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50");
+			Play("tap ButtonBuy#4", "tap ButtonStart", "wait 3.1");
+			Play("crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50");
 
 			Assert.Equal(GameOverCause.PlayerWrecked, Mode.GameOverCause);
 			Assert.Equal(3, Mode.FindPositionInRankings(Mode.PlayerCar));
@@ -334,10 +326,10 @@ namespace Game.Tests
 		public void CrashesWearAPartUntilItBreaksOffAndDentTheHitMeshes()
 		{
 			StartDerby();
-			Do("crash Player:FrontBumper Rex 50");
+			Play("crash Player:FrontBumper Rex 50");
 			Assert.Contains("parts: FrontBumper 50/100, RearBumper 100/100, DoorLeft 100/100; body dented", Show());
 
-			Do("crash Player:FrontBumper Rex 50", "crash Player:DoorLeft Duke 30");
+			Play("crash Player:FrontBumper Rex 50", "crash Player:DoorLeft Duke 30");
 			Assert.Contains("parts: FrontBumper broken off, RearBumper 100/100, DoorLeft 100/100 dented; body dented", Show());
 			Assert.Null(Mode.PlayerCar.transform.Find("FrontBumper"));
 		}
@@ -346,19 +338,19 @@ namespace Game.Tests
 		public void CrashMoneyAndFeedbackComeOnlyFromThePlayersHitsOverFiveDamageAndWrecks()
 		{
 			StartDerby();
-			Do("crash Player Rex 20", "crash Rex Duke 30");
+			Play("crash Player Rex 20", "crash Rex Duke 30");
 			Assert.Equal(0, Mode.Rewards.CrashMoney);
 
-			Do("crash Player Rex 30");
+			Play("crash Player Rex 30");
 			Assert.Equal(9, Mode.Rewards.CrashMoney);
 			string shown = Show();
 			Assert.Contains("text TextMessage: SMASH!", shown);
 			Assert.Contains("text TextRewardMoney: 9", shown);
 
 			Bot("Rex").VehicleDamage.Health = 5f;
-			Do("crash Player Rex 30");
+			Play("crash Player Rex 30");
 			Assert.Equal(109, Mode.Rewards.CrashMoney);
-			Do("wait 3.5");
+			Play("wait 3.5");
 			shown = Show();
 			Assert.Contains("text TextMessage: Rex", shown);
 			Assert.Contains("text TextRewardMoney: 100", shown);
@@ -368,15 +360,15 @@ namespace Game.Tests
 		public void LosingBothRearWheelsDisqualifiesWithTheCauseMenuFirst()
 		{
 			StartDerby();
-			Do("crash Player:WheelRL Duke:WheelFL 60", "crash Player:WheelRL Duke:WheelFL 60");
+			Play("crash Player:WheelRL Duke:WheelFL 60", "crash Player:WheelRL Duke:WheelFL 60");
 			Assert.True(Mode.PlayerCar.WheelData[2].IsBroken);
 			Assert.False(Mode.HasFinished);
 
-			Do("crash Player:WheelRR Duke:WheelFR 60", "crash Player:WheelRR Duke:WheelFR 60");
+			Play("crash Player:WheelRR Duke:WheelFR 60", "crash Player:WheelRR Duke:WheelFR 60");
 			Assert.True(Mode.HasFinished);
 			Assert.Equal(GameOverCause.PlayerRearWheelsGone, Mode.GameOverCause);
 			Assert.True(Assert.IsType<GameOverCauseMenu>(Top).CauseRearWheelsGone.gameObject.activeSelf);
-			Do("wait 3.1");
+			Play("wait 3.1");
 			Assert.IsType<EndPositionMenu>(Top);
 		}
 
@@ -386,23 +378,23 @@ namespace Game.Tests
 		{
 			Start("tap ButtonOK", "tap ButtonCareer", "tap Scrapyard Brawl");
 			Profile.Dollars = 250;
-			Do("tap StartButton", "tap ButtonNext", "tap ButtonStart", "wait 3.1");
-			Do("crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50");
-			Do("back", "tap ButtonNext", "tap Skip Ad", "wait 1", "back");
+			Play("tap StartButton", "tap ButtonNext", "tap ButtonStart", "wait 3.1");
+			Play("crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50");
+			Play("back", "tap ButtonNext", "tap Skip Ad", "wait 1", "back");
 			Assert.IsType<GeneralGameOverMenu>(Top);
 			Assert.Contains("text TextPosition: 4", Show());
 			Assert.Equal(75, Profile.Dollars);
 
-			Do("tap ButtonNext");
+			Play("tap ButtonNext");
 			Assert.IsType<MissionSelectMenu>(Top);
-			Do("back", "tap ButtonRestart", "wait 3.1");
+			Play("back", "tap ButtonRestart", "wait 3.1");
 			Assert.Equal("TheCity", Application.loadedLevelName);
 			Assert.False(Mode.HasFinished);
 			Assert.Same(Data.Career[1], MissionManager.Mission);
 			Assert.Equal(75, Profile.Dollars);
 
-			Do("crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50");
-			Do("tap ButtonNext", "tap Skip Ad", "wait 1", "tap ButtonHome");
+			Play("crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50", "crash Player Duke 50");
+			Play("tap ButtonNext", "tap Skip Ad", "wait 1", "tap ButtonHome");
 			Assert.Equal("MainMenu", Application.loadedLevelName);
 			Assert.IsType<OcMainMenu>(Top);
 		}
@@ -413,14 +405,14 @@ namespace Game.Tests
 			Start("tap ButtonOK", "back", "back");
 			Assert.IsType<OcMainMenu>(Top);
 
-			Do("tap ButtonCareer", "tap Scrapyard Brawl", "tap StartButton");
+			Play("tap ButtonCareer", "tap Scrapyard Brawl", "tap StartButton");
 			Assert.Equal("\"Rookie Rumble\" is covered by \"Back\".", Commands.Execute("tap Rookie Rumble"));
 			Assert.IsType<MessageBox>(Top);
-			Do("tap ButtonNo");
+			Play("tap ButtonNo");
 			Profile.Dollars = 5000;
-			Do("tap ButtonGarage", "tap ButtonNextCar", "tap BoxCoinsButton");
+			Play("tap ButtonGarage", "tap ButtonNextCar", "tap BoxCoinsButton");
 			Assert.Equal("\"ButtonNextCar\" is covered by \"Back\".", Commands.Execute("tap ButtonNextCar"));
-			Do("tap YesButton");
+			Play("tap YesButton");
 			Assert.Equal("Bulldog", GarageManager.Instance.SelectedCarSlot.Car.name);
 		}
 
@@ -435,13 +427,13 @@ namespace Game.Tests
 			Assert.Equal(0.6f, rex.Car.MotorInput, 3);
 
 			rex.transform.position = rex.Target.position + Vector3.right * 10f;
-			Do("wait 0.1");
+			Play("wait 0.1");
 			Assert.Equal(1f, rex.Car.MotorInput);
 
-			Do("wait 2");
+			Play("wait 2");
 			Assert.Equal(-1f, rex.Car.MotorInput);
 			Assert.Matches(@"car Rex: .*\n  parts: .*\n  ai: state UnstuckState, target \w+, motor -1\.00", Show());
-			Do("wait 1.5");
+			Play("wait 1.5");
 			Assert.Equal(1f, rex.Car.MotorInput);
 		}
 
@@ -451,9 +443,9 @@ namespace Game.Tests
 		public void ABotTurnsOnTheCarThatHitItLast()
 		{
 			StartDerby();
-			Do("crash Duke Rex 20", "wait 4");
+			Play("crash Duke Rex 20", "wait 4");
 			Assert.Same(Bot("Duke").transform, Mode.AICars[0].Target);
-			Do("crash Player Rex 20", "wait 8");
+			Play("crash Player Rex 20", "wait 8");
 			Assert.Same(Mode.PlayerCar.transform, Mode.AICars[0].Target);
 		}
 
@@ -462,7 +454,7 @@ namespace Game.Tests
 		{
 			Start(ToShop);
 			Profile.VCAmount = 10;
-			Do("tap ButtonBuy#1", "tap ButtonStart", "wait 3.1");
+			Play("tap ButtonBuy#1", "tap ButtonStart", "wait 3.1");
 			Assert.Contains("bar ArmorBar: 100%", Show());
 			Assert.Contains("bar NitroRenderer: 100%", Show());
 			Commands.Execute("hold ButtonNitro 1");
@@ -471,7 +463,7 @@ namespace Game.Tests
 			Assert.Equal(3, hud.Minimap.GetComponentsInChildren<SpriteRenderer>().Count(r => r.name == "CarArrow"));
 			Assert.Equal(2, hud.CarHealthIndicator.GetComponentsInChildren<SpriteRenderer>().Length);
 
-			Do("crash Duke Player 50");
+			Play("crash Duke Player 50");
 			string shown = Show();
 			Assert.Contains("bar HealthBar: 95%", shown);
 			Assert.Contains("bar ArmorBar: 0%", shown);
@@ -479,7 +471,7 @@ namespace Game.Tests
 			Assert.Contains("text TextDestructionPosition: 3", shown);
 
 			Bot("Rex").VehicleDamage.Health = 1f;
-			Do("crash Duke Rex 20");
+			Play("crash Duke Rex 20");
 			Assert.Contains("text TextDestructionPosition: 2", Show());
 			Assert.Equal(new[] { false, true }, hud.CarHealthIndicator.GetComponentsInChildren<SpriteRenderer>().Select(r => r.enabled));
 		}
@@ -490,16 +482,16 @@ namespace Game.Tests
 			StartDerby();
 			ZalvaTor.Camera.CameraInterface view = ZalvaTor.Camera.CameraManager.Instance.CameraInterface;
 			ZalvaTor.Camera.CameraType first = view.CameraType;
-			Do("tap ButtonSwitchCamera");
+			Play("tap ButtonSwitchCamera");
 			Assert.NotEqual(first, view.CameraType);
-			Do("tap ButtonSwitchCamera");
+			Play("tap ButtonSwitchCamera");
 			Assert.Equal(first, view.CameraType);
 
-			Do("tap ButtonPause");
+			Play("tap ButtonPause");
 			Assert.IsType<ZalvaTor.Gui.Menu.PauseMenu>(Top);
 			Assert.True(AwesomeCore.Instance.IsPaused);
 			Assert.False(ZalvaTor.Gui.Hud.HudManager.Instance.transform.Find("Hud").gameObject.activeSelf);
-			Do("tap buttonResume");
+			Play("tap buttonResume");
 			Assert.False(AwesomeCore.Instance.IsPaused);
 			Assert.True(ZalvaTor.Gui.Hud.HudManager.Instance.transform.Find("Hud").gameObject.activeSelf);
 		}
@@ -510,27 +502,27 @@ namespace Game.Tests
 			StartDerby();
 			CarHudPart hud = UnityEngine.Object.FindObjectOfType<CarHudPart>();
 			DerbyCar player = Mode.PlayerCar;
-			Do("wait 2.5");
+			Play("wait 2.5");
 			Assert.False(hud.IsRespawnButtonEnabled);
-			Do("wait 0.6");
+			Play("wait 0.6");
 			Assert.True(hud.IsRespawnButtonEnabled);
 
 			player.transform.position = Data.Arena;
-			Do("tap ButtonRespawn");
+			Play("tap ButtonRespawn");
 			Assert.Contains(Mode.SpawnPoints, point => point.position + Vector3.one == player.transform.position);
 			Assert.False(hud.IsRespawnButtonEnabled);
 
 			Vector3 before = player.transform.position;
 			player.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
 			player.WheelData.ForEach(wheel => Host.SetGrounded(wheel.Collider, false));
-			Do("wait 1.9");
+			Play("wait 1.9");
 			Assert.Equal(before, player.transform.position);
-			Do("wait 0.2");
+			Play("wait 0.2");
 			Assert.Equal(before.y + 2f, player.transform.position.y, 3);
 			Assert.Equal(0f, player.transform.rotation.eulerAngles.z, 3);
 
 			Bot("Rex").transform.position = new Vector3(0f, -150f, 1000f);
-			Do("wait 0.1");
+			Play("wait 0.1");
 			Assert.Contains(Mode.SpawnPoints, point => point.position + Vector3.one == Bot("Rex").transform.position);
 		}
 
@@ -579,13 +571,13 @@ namespace Game.Tests
 			DerbyRacingCarAI ai = car.gameObject.AddComponent<DerbyRacingCarAI>();
 			ai.SetDifficulty(1f);
 			ai.Path = path;
-			Do("wait 0.1");
+			Play("wait 0.1");
 			Assert.Same(first, ai.Target);
 			Assert.Equal(1f, car.MotorInput);
 			Assert.Equal(0f, car.SteerInputAngle, 3);
 
 			car.transform.position = first.position;
-			Do("wait 0.1");
+			Play("wait 0.1");
 			Assert.Same(second, ai.Target);
 			Assert.True(car.SteerInputAngle > 0f);
 		}
@@ -624,7 +616,7 @@ namespace Game.Tests
 			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_1", 1);
 			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_2", 4);
 			Scenes.Start();
-			Do(ToMap);
+			Play(ToMap);
 			Assert.Contains("text MissionNameText: Scrapyard Brawl", Show());
 
 			Host.Reset();
@@ -632,7 +624,7 @@ namespace Game.Tests
 			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_1", 1);
 			PlayerPrefs.SetInt("MISSION_RANKING_HIGHESTPLACE_derby_2", 3);
 			Scenes.Start();
-			Do(ToMap);
+			Play(ToMap);
 			Assert.Contains("text MissionNameText: Steel Crown", Show());
 		}
 	}

@@ -10,6 +10,7 @@ using RenviRel.Gameplay.GameModes.Derby.Endless;
 using RenviRel.Gameplay.GameModes.Derby.Endless.Multipliers;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestKit;
 using ZalvaTor.Gameplay.GameMode;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using Random = UnityEngine.Random;
@@ -25,15 +26,6 @@ namespace Game.Tests
 		private static EndlessGameMode Mode
 		{
 			get { return GameModeManager.Instance.GameMode as EndlessGameMode; }
-		}
-
-		// Runs the commands; each must print nothing (a tap that finds no control prints why).
-		private static void Play(params string[] lines)
-		{
-			foreach (string line in lines)
-			{
-				Assert.Equal("", Commands.Execute(line));
-			}
 		}
 
 		private static string Show()

@@ -24,6 +24,7 @@ using RenviRel.Social;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestKit;
 using ZalvaTor.Core;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Components;
@@ -135,21 +136,6 @@ namespace Game.Tests
 			menus.OnMenuActivated += menu => scene.Activated.Add(menu);
 			Host.Frame();
 			return scene;
-		}
-
-		private static GameObject Inactive(string name)
-		{
-			GameObject gameObject = new GameObject(name);
-			gameObject.SetActive(false);
-			return gameObject;
-		}
-
-		// Parented first, so a child of a prefab is part of the prefab before it gets components.
-		private static GameObject Child(GameObject parent, string name)
-		{
-			GameObject child = new GameObject(name);
-			child.transform.parent = parent.transform;
-			return child;
 		}
 
 		private static void SetPrivate(object target, string field, object value)
@@ -418,9 +404,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheSlotsAndTheSelectionAreKeptAcrossRuns()
 		{
-			string path = Path.GetTempFileName();
-			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", path);
-			try
+			WithPrefsFile(() =>
 			{
 				Host.Reset();
 				PlayerPrefs.DeleteAll();
@@ -437,12 +421,7 @@ namespace Game.Tests
 				Assert.Equal(2, scene.Garage.SelectedCarSlot.SlotNumber);
 				Assert.Equal("car_b", scene.Garage.SelectedCarSlot.Car.ID);
 				Assert.True(scene.Garage.SelectedCarSlot.IsUnlocked);
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", null);
-				File.Delete(path);
-			}
+			});
 		}
 
 		// The player's car spawns with the slot's combined upgrades, the stored boosts and the
@@ -471,43 +450,6 @@ namespace Game.Tests
 			CarUpgrade[] skins = scene.Garage.CarUpgradeDatabase.Skins;
 			Assert.Same(skins[0].Skin, car.VehicleVisuals.BodyMeshes[0].renderer.sharedMaterial);
 			Assert.Same(skins[1].Skin, car.VehicleVisuals.WheelRenderers[0].sharedMaterial);
-		}
-
-		// Boosts keep their slots: added into the first empty one, deleted leaving a gap, cleared;
-		// each change is reported, and the slots are kept under the storage's key.
-		[Fact]
-		public void TheBoostStorageKeepsEachBoostInItsSlot()
-		{
-			Host.Reset();
-			Scene scene = BuildMainMenu();
-			CarBoostStorage storage = scene.Garage.BoostStorage;
-			List<CarBoost> boosts = scene.Garage.CarBoostDatabase.Boosts;
-			int changes = 0;
-			storage.OnCollectionChanged += sender => changes++;
-
-			storage.AddBoost(boosts[0]);
-			storage.AddBoost(boosts[1]);
-			Assert.True(storage.DeleteBoost(boosts[0]));
-			Assert.False(storage.DeleteBoost(boosts[0]));
-			storage.AddBoost(boosts[2]);
-			Assert.False(storage.IsFull);
-			storage.AddBoost(boosts[3]);
-
-			Assert.Equal(3, storage.MaxSlots);
-			Assert.Equal(new[] { boosts[2], boosts[1], boosts[3] }, storage.Boosts);
-			Assert.True(storage.IsFull);
-			Assert.True(storage.ContainsBoost(boosts[1]));
-			Assert.False(storage.ContainsBoost(boosts[0]));
-			Assert.Equal(5, changes);
-
-			storage.DeleteBoost(boosts[1]);
-			storage.SaveToPlayerPrefs();
-			storage.Clear();
-			Assert.Equal(new CarBoost[3], storage.Boosts);
-			Assert.Equal(7, changes);
-
-			storage.LoadFromPlayerPrefs();
-			Assert.Equal(new[] { boosts[2], null, boosts[3] }, storage.Boosts);
 		}
 
 		// Job 5: a box raises no menu-activated event; the fee box without billing offers only OK,

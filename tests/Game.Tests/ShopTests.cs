@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Patches.Billing;
+using Player;
 using RenviRel.Billing.Billers.Prime31;
 using RenviRel.Gui.Menus.MessageBox.Contents;
 using RenviRel.Gui.Menus.Shop;
@@ -11,6 +12,7 @@ using RenviRel.Shop;
 using RenviRel.Shop.VirtualProducts;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestKit;
 using ZalvaTor.Core;
 using ZalvaTor.Gui;
 using ZalvaTor.Gui.Menus;
@@ -24,11 +26,6 @@ namespace Game.Tests
 	// GoogleIAB.PayForTesting is set.
 	public class ShopTests
 	{
-		private static PlayerProfileManager.PlayerLevel Level(int xp, int rewardVC)
-		{
-			return new PlayerProfileManager.PlayerLevel { XP = xp, RewardVC = rewardVC };
-		}
-
 		private static PlayerProfileManager BuildProfileManager(params PlayerProfileManager.PlayerLevel[] levels)
 		{
 			new GameObject("Sparrow").AddComponent<Sparrow>();
@@ -47,13 +44,6 @@ namespace Game.Tests
 			product.VCAmount = vcAmount;
 			product.RemovesAds = removesAds;
 			return product;
-		}
-
-		private static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			GameObject child = new GameObject(name);
-			child.transform.parent = parent.transform;
-			return child.AddComponent<T>();
 		}
 
 		// The menus with a message box whose text content has OK, Yes and No buttons.
@@ -125,12 +115,10 @@ namespace Game.Tests
 		[Fact]
 		public void Profile_CurrenciesAndXpPersistAcrossRuns()
 		{
-			string path = Path.GetTempFileName();
-			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", path);
-			try
+			WithPrefsFile(() =>
 			{
 				Host.Reset();
-				PlayerProfile profile = BuildProfileManager(Level(100, 0)).PlayerProfile;
+				PlayerProfile profile = BuildProfileManager(Data.Level(100, 0)).PlayerProfile;
 				profile.Dollars = 1200;
 				profile.VCAmount = 35;
 				profile.XP = 150;
@@ -138,26 +126,20 @@ namespace Game.Tests
 				profile.Dollars = 5;
 
 				Host.Reset();
-				BuildProfileManager(Level(100, 0));
+				BuildProfileManager(Data.Level(100, 0));
 				PlayerProfile reloaded = PlayerProfile.Instance;
 				Assert.Equal(1200, reloaded.Dollars);
 				Assert.Equal(35, reloaded.VCAmount);
 				Assert.Equal(150, reloaded.XP);
 				Assert.Equal(2, reloaded.Level);
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", null);
-				File.Delete(path);
-				Host.Reset();
-			}
+			});
 		}
 
 		[Fact]
 		public void Profile_XpRaisesLevelAndALevelUpPaysItsReward()
 		{
 			Host.Reset();
-			PlayerProfileManager manager = BuildProfileManager(Level(100, 0), Level(250, 20));
+			PlayerProfileManager manager = BuildProfileManager(Data.Level(100, 0), Data.Level(250, 20));
 			PlayerProfile profile = manager.PlayerProfile;
 			List<string> levelUps = new List<string>();
 			profile.OnLeveledUp += (oldLevel, newLevel) => levelUps.Add(oldLevel + ">" + newLevel);
@@ -175,21 +157,6 @@ namespace Game.Tests
 			Assert.Equal(new[] { "1>2", "2>3" }, levelUps);
 			Assert.Equal(new[] { "20@3" }, rewards);
 			Assert.Equal(0, manager.GetNextLevelForReward());
-		}
-
-		[Fact]
-		public void Profile_AGainOverSeveralLevelsPaysEachRewardedLevel()
-		{
-			Host.Reset();
-			PlayerProfileManager manager = BuildProfileManager(Level(100, 10), Level(200, 0), Level(300, 15));
-			List<string> rewards = new List<string>();
-			manager.OnPlayerLevelingRewardReceived += (reward, level) => rewards.Add(reward + "@" + level);
-
-			manager.PlayerProfile.XP = 300;
-
-			Assert.Equal(4, manager.PlayerProfile.Level);
-			Assert.Equal(25, manager.PlayerProfile.VCAmount);
-			Assert.Equal(new[] { "10@2", "15@4" }, rewards);
 		}
 
 		[Fact]

@@ -12,6 +12,7 @@ using RenviRel.Management.Statistics;
 using RenviRel.Shop;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestKit;
 using ZalvaTor.Gui;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
 using AttackState = RenviRel.AI.Agents.Derby.Endless.States.AttackState;
@@ -32,13 +33,6 @@ namespace Game.Tests
 		}
 
 		private static readonly Sprite UnitSprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f), 100f);
-
-		private static T Inactive<T>(string name) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.SetActive(false);
-			return go.AddComponent<T>();
-		}
 
 		// A 1 x 1 tile prefab: one sprite renderer that serves as every sprite of the tile.
 		private static GameObject Tile(string name, out SpriteRenderer sprite, out Button button)

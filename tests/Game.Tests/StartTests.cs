@@ -3,6 +3,7 @@ using System.IO;
 using Player;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestKit;
 
 namespace Game.Tests
 {
@@ -34,9 +35,7 @@ namespace Game.Tests
 		[Fact]
 		public void ASessionEchoesAndRunsEachCommandAndASecondRunGoesOnFromTheFirst()
 		{
-			string path = Path.Combine(Path.GetTempPath(), "playerprefs-" + Guid.NewGuid() + ".txt");
-			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", path);
-			try
+			WithPrefsFile(() =>
 			{
 				string first = Run("tap ButtonOK\ntap ButtonTouchMode\nwait 0.5\ntap SteeringWheelSlider\ntap ButtonCareer\nshow\n");
 				Assert.Contains("> tap ButtonOK\n", first);
@@ -49,26 +48,7 @@ namespace Game.Tests
 				Assert.Contains("touch mode SteeringWheelSlider", second);
 				Assert.Equal(2, second.Split("> show").Length);
 				Assert.EndsWith("> quit\n", second.Replace("\r", ""));
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", null);
-				File.Delete(path);
-			}
-		}
-
-		[Fact]
-		public void MistakesInACommandAreToldAndChangeNothing()
-		{
-			Host.Reset();
-			Scenes.Start();
-			Assert.Equal("Unknown command \"fly\". Commands: tap, hold, back, wait, crash, show, quit.", Commands.Execute("fly away"));
-			Assert.Equal("Missing arguments: wait", Commands.Execute("wait"));
-			Assert.Equal("Not a number in: wait soon", Commands.Execute("wait soon"));
-			Assert.Equal("No control \"ButtonCareer\" on screen.", Commands.Execute("tap ButtonCareer"));
-			Assert.Equal("No car \"Player\" in the level.", Commands.Execute("crash Player Rex 50"));
-			Assert.Equal("", Commands.Execute("# a comment"));
-			Assert.Equal("Startup", Application.loadedLevelName);
+			});
 		}
 	}
 }

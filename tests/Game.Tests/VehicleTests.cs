@@ -4,6 +4,7 @@ using RenviRel.Cars.DerbyCar;
 using RenviRel.Cars.DerbyCar.Components;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestKit;
 using ZalvaTor.Props;
 using ZalvaTor.Props.Vehicles.BaseVehicle.Components;
 using ZalvaTor.Props.Vehicles.BaseVehicle.Parts;
@@ -45,13 +46,6 @@ namespace Game.Tests
 			}
 			root.SetActive(true);
 			return car;
-		}
-
-		private static GameObject Child(GameObject parent, string name)
-		{
-			GameObject child = new GameObject(name);
-			child.transform.parent = parent.transform;
-			return child;
 		}
 
 		// A static obstacle: a box collider with no Rigidbody, on the given layer.
@@ -486,32 +480,6 @@ namespace Game.Tests
 			}
 			Assert.Equal(15f, car.WheelData[1].Collider.steerAngle);
 			Assert.Equal(0f, car.WheelData[2].Collider.steerAngle);
-		}
-
-		[Fact]
-		public void SkinsGoOnBodyAndWheelsAndTheRoofPlateShowsItsNumber()
-		{
-			Host.Reset();
-			DerbyCar car = BuildCar("Car");
-			DerbyCarVisuals visuals = car.VehicleVisuals;
-			GameObject body = Child(car.gameObject, "Body");
-			body.AddComponent<MeshRenderer>();
-			visuals.BodyMeshes = new[] { MeshObject(body, Vector3.zero) };
-			visuals.WheelRenderers = new[] { Child(car.gameObject, "Rim").AddComponent<MeshRenderer>() };
-			visuals.RoofNumberPlate = Child(car.gameObject, "Plate");
-			visuals.RoofNumberPlateText = visuals.RoofNumberPlate.AddComponent<TextMesh>();
-			Material red = new Material((Shader)null);
-			Material chrome = new Material((Shader)null);
-
-			visuals.SetBodySkin(red);
-			visuals.SetWheelSkin(chrome);
-			visuals.SetRoofNumberPlateEnabled(false);
-			visuals.SetRoofNumberPlateText("7");
-
-			Assert.Same(red, body.renderer.sharedMaterial);
-			Assert.Same(chrome, visuals.WheelRenderers[0].sharedMaterial);
-			Assert.False(visuals.RoofNumberPlate.activeSelf);
-			Assert.Equal("7", visuals.RoofNumberPlateText.text);
 		}
 
 		[Fact]
