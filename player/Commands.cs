@@ -21,8 +21,8 @@ using ZalvaTor.Gui.Components;
 using ZalvaTor.Gui.Hud;
 using ZalvaTor.Gui.Menus;
 using ZalvaTor.Props.Vehicles.BaseVehicle.Parts;
-using ZalvaTor.Tools.StateMachine;
 using ZalvaTor.Props.Vehicles.Cars.AdvancedCar;
+using ZalvaTor.Tools.StateMachine;
 using Text = UnityEngine.UI.Text;
 using UiButton = UnityEngine.UI.Button;
 
@@ -311,9 +311,10 @@ namespace Player
 					text.AppendFormat("car {0}: health {1:0}/{2:0}, armor {3:0}{4}{5}\n", CarName(car), car.VehicleDamage.Health, car.VehicleDamage.MaxHealth,
 						car.VehicleDamage.Armor, car.VehicleDamage.IsBroken ? ", wrecked" : "", car.WheelData.Exists(w => w.IsBroken) ? ", wheels lost" : "");
 					text.Append(Parts(car));
-					if (car.GetComponent<DerbyCarAI>() != null)
+					DerbyCarAI ai = car.GetComponent<DerbyCarAI>();
+					if (ai != null)
 					{
-						text.Append(Bot(car.GetComponent<DerbyCarAI>()));
+						text.Append(Bot(ai));
 					}
 				}
 				text.Append(Inputs());
