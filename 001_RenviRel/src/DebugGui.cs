@@ -32,6 +32,9 @@ public class DebugGui : Manager<DebugGui>
 
     private void LateUpdate()
     {
+        // Nothing was posted since the last LateUpdate, so the old messages go.
+        if(dumpMessages)
+            messages.Clear();
         dumpMessages = true;
     }
 

@@ -55,9 +55,8 @@ public class SfLibAdIntegrationEditor : SfLibAdIntegration
 
 	public override void showAd( string placement, SfAd.AdType tp, SfAd.Rewards rw, SfAd.CustomRewards customRw, string vgUid, int vgAmount )
 	{
-		// Interstitial placements open the on-screen test ad, and every other ad type opens a web
-		// page.
-		if (tp == SfAd.AdType.Interstitial)
+		// Every ad type but MoreApps opens the on-screen test ad; MoreApps opens a web page.
+		if (tp != SfAd.AdType.MoreApps)
 		{
             Transform unit = Instantiate(_ed.prefabTestAd) as Transform;
             TestAdUnit tu = unit.gameObject.GetComponent<TestAdUnit>();

@@ -112,7 +112,8 @@ namespace RenviRel.Ads
         [ContextMenu("Test hide UI")]
         private void HideUiForAd()
         {
-            if (uiHideTime <= 0)
+            // With ads removed no ad comes, so the UI stays.
+            if (uiHideTime <= 0 || !AdsEnabled)
             {
                 return;
             }

@@ -172,7 +172,9 @@ namespace RenviRel.Ads
         {
             if(HasReward)
             {
-                // Subscribed on each rewarded show and removed again inside AddReward.
+                // Subscribed on each rewarded show and removed again inside AddReward; a show
+                // closed unfinished leaves it subscribed, so it is removed first.
+                FuseSDK.RewardedAdCompletedWithObject -= AddReward;
                 FuseSDK.RewardedAdCompletedWithObject += AddReward;
             }
             FuseSDK.ShowAdForZoneID(ZoneID, null);

@@ -116,9 +116,7 @@ namespace RenviRel.Gameplay
 			SetScoreBuffer(0);
 			if (ResetMultiplierAfterBufferFlush)
 			{
-				// Sets the multiplier to 0, not 1, so later buffered points add nothing to Score
-				// until the multiplier is set again.
-				SetMultiplier(0);
+				SetMultiplier(1);
 			}
 		}
 
@@ -140,10 +138,11 @@ namespace RenviRel.Gameplay
 		{
 			if (useScoreBuffer)
 			{
-				// The difference is added to the buffer as-is and later multiplied, so with a
-				// multiplier other than 1 the final Score will not equal the requested value.
+				// The buffer is multiplied, so it takes the difference divided by the multiplier;
+				// what does not divide goes straight to the score.
 				var diff = score - Score;
-				AddScore(diff);
+				scoreWithoutBuffer += diff % ScoreMultiplier;
+				AddScore(diff / ScoreMultiplier);
 			}
 			else
 			{

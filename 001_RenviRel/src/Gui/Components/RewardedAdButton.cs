@@ -17,6 +17,7 @@ namespace RenviRel.Gui.Components
 		public Transform Root;
 		protected Transform Transform;
 		private bool hasInitialized;
+		private Coroutine pulse;
 
 		protected override void AwakeComponent()
 		{
@@ -65,9 +66,11 @@ namespace RenviRel.Gui.Components
 		
 		private void PulsateInternal()
 		{
-			// Pulses between MinPulsateScale and MaxPulsateScale with no end. Each call starts
-			// another coroutine, and the Pulsate field is not checked here.
-			StartCoroutine(MotionTools.Pulsate(1, float.PositiveInfinity, delegate(float t) { Transform.localScale = Vector3.Lerp(MinPulsateScale, MaxPulsateScale, t); }));
+			// Pulses between MinPulsateScale and MaxPulsateScale with no end; a pulse already
+			// running is stopped first.
+			if (pulse != null)
+				StopCoroutine(pulse);
+			pulse = StartCoroutine(MotionTools.Pulsate(1, float.PositiveInfinity, delegate(float t) { Transform.localScale = Vector3.Lerp(MinPulsateScale, MaxPulsateScale, t); }));
 		}
 		
 		#endregion
@@ -89,7 +92,7 @@ namespace RenviRel.Gui.Components
 			Root.gameObject.SetActive(isActive);
 			collider.enabled = isActive;
 
-			if (isActive)
+			if (isActive && Pulsate)
 			{
 				PulsateInternal();
 			}

@@ -269,8 +269,9 @@ namespace ZalvaTor.Gui.Menu
 		public void EraseStack()
 		{
 			// Pops and hides the top menu first. The rest are only notified and dropped, without
-			// being hidden here.
-			DeactivateMenu();
+			// being hidden here. An empty stack has nothing to close.
+			if (menuStack.Count > 0)
+				DeactivateMenu();
 
 			foreach (var menu in menuStack)
 			{

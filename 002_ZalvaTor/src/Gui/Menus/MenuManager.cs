@@ -254,8 +254,9 @@ namespace ZalvaTor.Gui.Menus
         {
             // The top menu goes through DeactivateMenu so it gets the deactivation event and its
             // closing transition; the menus below only get OnUnstackedInternal and no transition.
-            // On an empty stack this call opens the pause menu instead.
-            DeactivateMenu();
+            // An empty stack has nothing to close.
+            if( menuStack.Count > 0 )
+                DeactivateMenu();
 
             foreach( var t in menuStack)
             {

@@ -302,7 +302,7 @@ namespace RenviRel.Gameplay.GameModes.Derby {
             bool hasVelocity = vel.magnitude < 1f && angularVel.magnitude < 1f;
 
             // All wheels must not be touching the ground or wheel colliders must be removed
-            bool wheelsTouchingGround = true;
+            bool wheelsTouchingGround = false;
 
             for (int i = 0; i < car.WheelData.Count; i++) {
                 WheelData wheelData = car.WheelData[i];
@@ -311,15 +311,14 @@ namespace RenviRel.Gameplay.GameModes.Derby {
                 // A broken wheel is skipped, so a car whose remaining intact wheels are all off
                 // the ground counts as airborne; one intact wheel touching the ground is enough to
                 // rule out a flip.
-                if (!wheelData.IsBroken && !wheelData.Collider.GetGroundHit(out hit)) {
-                    wheelsTouchingGround = false;
+                if (!wheelData.IsBroken && wheelData.Collider.GetGroundHit(out hit)) {
+                    wheelsTouchingGround = true;
                     break;
                 }
             }
 
-            // Flipped means nearly still and no intact wheel on the ground. If every wheel is
-            // broken, the loop finds no intact wheel off the ground, so wheelsTouchingGround stays
-            // true and the car never counts as flipped.
+            // Flipped means nearly still and no intact wheel on the ground, which includes a car
+            // whose wheels are all broken.
             bool flipped = hasVelocity && !wheelsTouchingGround;
             return flipped;
         }
@@ -642,6 +641,7 @@ namespace RenviRel.Gameplay.GameModes.Derby {
             } else {
                 Debug.LogWarning("Spawned an AI car that does not have an AI script. Please " +
                                  "make sure SpawnAI is overridden in gamemode \"" + name + "\".");
+                return ai;
             }
 
             DerbyMission dm = MissionManager.Mission as DerbyMission;

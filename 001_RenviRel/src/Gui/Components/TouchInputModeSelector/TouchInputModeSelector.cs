@@ -119,8 +119,6 @@ namespace RenviRel.Gui.Components.TouchInputModeSelector
 				this.OptionsRoot.gameObject.SetActive(true);
 
 
-			this.SlideProgress = startProgress;
-
 			var diff = endProgress - startProgress;
 			int diffSign = diff < 0.0f ? -1 : diff > 0.0f ? 1 : 0;
 

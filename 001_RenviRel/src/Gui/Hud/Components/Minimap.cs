@@ -129,6 +129,9 @@ namespace RenviRel.Gui.Hud.Components
 		/// </summary>
 		public void SetPlayerCar(Car car)
 		{
+			// The arrow of a player car set before goes.
+			if (playerCar != null)
+				Destroy(spriteRenderersByCar[playerCar].gameObject);
 			playerCar = car;
 			// The player arrow is keyed in the same dictionary as other cars but is not added to
 			// the car list, so Draw handles it separately.

@@ -328,8 +328,8 @@ namespace RenviRel.Gui.Hud.Parts
 
 		IEnumerator UpdateScoreRoll(int score)
 		{
-			var gm = Manager<GameModeManager>.Instance.GameMode;
-			yield return gm.StartCoroutine(TextMeshTools.RollCounter(TextScore, score, 0.5f));
+			// Nested in this routine, so stopping it stops the roll too.
+			yield return TextMeshTools.RollCounter(TextScore, score, 0.5f);
 		}
 	}
 }

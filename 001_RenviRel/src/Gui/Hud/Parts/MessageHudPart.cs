@@ -50,14 +50,14 @@ namespace RenviRel.Gui.Hud.Parts
 
         public void StartAlphaChange(TextMesh tm, float fadeInTime, float stayTime, float fadeOutTime)
         {
-            // A second message on the same mesh stops the running fade and restarts from alpha 0,
-            // so two routines never fight over the color.
+            // A second message on the same mesh stops the running fade, so two routines never
+            // fight over the color. Every message fades in from alpha 0.
             if (routinesByTextMesh.ContainsKey(tm))
             {
                 IEnumerator existingRoutine = routinesByTextMesh[tm];
                 StopCoroutine(existingRoutine);
-                SetAlpha(tm, 0);
             }
+            SetAlpha(tm, 0);
 
             IEnumerator routine = UpdateAlpha(tm, fadeInTime, stayTime, fadeOutTime);
             StartCoroutine(routine);

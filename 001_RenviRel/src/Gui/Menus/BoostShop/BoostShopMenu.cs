@@ -21,8 +21,7 @@ namespace RenviRel.Gui.Menus.BoostShop
     public class BoostShopMenu : Menu
     {
         /// <summary>
-        /// Flat purchase cost checked and charged on buy; refunds use the boost's own PriceVC
-        /// instead.
+        /// Flat purchase cost checked and charged on buy, and given back on refund.
         /// </summary>
         public const int BoostPrice = 10;
 
@@ -250,9 +249,8 @@ namespace RenviRel.Gui.Menus.BoostShop
             
             // Refund VC.
             PlayerProfile playerProfile = PlayerProfile.Instance;
-            // The refund is the boost's PriceVC, which may differ from the BoostPrice that was
-            // charged.
-            playerProfile.VCAmount += display.CarBoost.PriceVC;
+            // The refund is the BoostPrice that was charged.
+            playerProfile.VCAmount += BoostPrice;
             playerProfile.Save();
             
             Refresh();

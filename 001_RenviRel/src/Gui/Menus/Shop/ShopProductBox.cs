@@ -55,6 +55,11 @@ namespace RenviRel.Gui.Menus.Shop
         private VirtualProduct virtualProduct;
 
         /// <summary>
+        /// The copy shown in ContentRoot, replaced by the next product set.
+        /// </summary>
+        private VirtualProduct shownProduct;
+
+        /// <summary>
         /// The product displayed.
         /// </summary>
         public VirtualProduct VirtualProduct
@@ -96,8 +101,11 @@ namespace RenviRel.Gui.Menus.Shop
         /// <param name="virtualProduct">The virtual product to set.</param>
         public void SetVirtualProduct(VirtualProduct virtualProduct)
         {
-            // Create new one and set parent
+            // Remove the product shown before, then create new one and set parent
+            if (shownProduct != null)
+                Destroy(shownProduct.gameObject);
             VirtualProduct spawnedProduct = Instantiate(virtualProduct) as VirtualProduct;
+            shownProduct = spawnedProduct;
             Transform spawnedProductTransform = spawnedProduct.transform;
             spawnedProductTransform.parent = ContentRoot;
 

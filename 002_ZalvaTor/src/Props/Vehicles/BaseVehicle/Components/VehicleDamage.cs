@@ -86,10 +86,9 @@ namespace ZalvaTor.Props.Vehicles.BaseVehicle.Components
 				// Cap the maximum damage that can be inflicted.
 				if (damage > MaxDamagePerHit)
 				{
-					// Damage above the cap is replaced by a random value between the cap and the
-					// raw damage. For example, a cap of 25 and a raw value of 60 gives somewhere
-					// in 25 to 60.
-					damage = UnityEngine.Random.Range(MaxDamagePerHit, damage);
+					// Damage above the cap is cut to the cap. For example, a cap of 25 and a raw
+					// value of 60 gives 25.
+					damage = MaxDamagePerHit;
 					damageInformation.Damage = damage;
 				}
 
