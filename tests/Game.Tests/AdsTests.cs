@@ -368,6 +368,11 @@ namespace Game.Tests
 			Host.Frame();
 			Assert.Equal(21, GUI.Drawn.Count);
 			Assert.Contains("Warning: Displaying too many DebugGuiMessages!", Host.Log);
+
+			// Once nothing is posted, nothing stays drawn.
+			poster.Texts = new string[0];
+			Host.Frame();
+			Assert.Empty(GUI.Drawn);
 		}
 	}
 }

@@ -228,6 +228,8 @@ namespace Game.Tests
 			Profile.Dollars = 300;
 			Play("tap StartButton", "tap ButtonNext");
 			Profile.VCAmount = 15;
+			// Every boost costs the shop's one price, which a refund gives back.
+			GarageManager.Instance.CarBoostDatabase.Boosts.ForEach(boost => boost.PriceVC = 25);
 			Play("tap ButtonBuy#2");
 			Assert.Equal("Turbo", GarageManager.Instance.BoostStorage.Boosts[0].Name);
 			Assert.Equal(5, Profile.VCAmount);
@@ -512,7 +514,11 @@ namespace Game.Tests
 			Assert.Contains(Mode.SpawnPoints, point => point.position + Vector3.one == player.transform.position);
 			Assert.False(hud.IsRespawnButtonEnabled);
 
+			// One wheel off the ground is no flip.
 			Vector3 before = player.transform.position;
+			Host.SetGrounded(player.WheelData[0].Collider, false);
+			Play("wait 2.1");
+			Assert.Equal(before, player.transform.position);
 			player.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
 			player.WheelData.ForEach(wheel => Host.SetGrounded(wheel.Collider, false));
 			Play("wait 1.9");

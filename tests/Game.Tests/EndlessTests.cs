@@ -304,6 +304,19 @@ namespace Game.Tests
 			}
 			Assert.Equal(300, tracker.ScoreWithoutBuffer);
 			Assert.Equal("", tracker.GetScoreBufferText());
+
+			// A score set through the multiplied buffer is the score asked for; a flush that
+			// resets the multiplier sets it back to 1.
+			tracker.Score = 305;
+			Assert.Equal(305, tracker.Score);
+			tracker.ResetMultiplierAfterBufferFlush = true;
+			for (int i = 0; i < 55; i++)
+			{
+				tracker.Update();
+			}
+			Assert.Equal(305, tracker.ScoreWithoutBuffer);
+			tracker.AddScore(10);
+			Assert.Equal(315, tracker.Score);
 		}
 	}
 }

@@ -101,7 +101,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DamageAboveTheCapIsCutToBetweenCapAndRawDamage()
+		public void DamageAboveTheCapIsCutToTheCap()
 		{
 			Host.Reset();
 			DerbyCar victim = BuildCar("Victim");
@@ -112,8 +112,8 @@ namespace Game.Tests
 			// 300 m/s: 900 raw damage against the cap of 25.
 			Host.Collide(victim.gameObject, Obstacle("Wall"), new Vector3(0f, 0f, 300f));
 
-			Assert.InRange(damaged.Damage, 25f, 899.9f);
-			Assert.Equal(1000f - damaged.Damage, victim.VehicleDamage.Health, 3);
+			Assert.Equal(25f, damaged.Damage);
+			Assert.Equal(975f, victim.VehicleDamage.Health, 3);
 		}
 
 		[Fact]
