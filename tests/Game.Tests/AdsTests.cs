@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using GameAnalyticsSDK;
 using Player;
+using RenviRel.Ads;
 using RenviRel.Analytics;
+using RenviRel.Gui.Components;
 using RenviRel.Management.Statistics;
 using UnityEngine;
 using Xunit;
@@ -76,6 +79,27 @@ namespace Game.Tests
 			return Sparrow.GetInstance().transform.Find(name);
 		}
 
+		// The coroutines running on the behaviour.
+		private static int Coroutines(MonoBehaviour owner)
+		{
+			FieldInfo running = typeof(Host).GetField("coroutines", BindingFlags.Static | BindingFlags.NonPublic);
+			FieldInfo ownerField = typeof(Coroutine).GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
+			return ((System.Collections.IEnumerable)running.GetValue(null)).Cast<object>().Count(c => ownerField.GetValue(c) == owner);
+		}
+
+		// A Fuse rewarded ad that shows at once, as it would with an ad in its zone.
+		private class ShownFuseAd : FuseAd
+		{
+			public ShownFuseAd() : base("earn_money", true)
+			{
+			}
+
+			public void Shown()
+			{
+				SDK_ShowAd();
+			}
+		}
+
 		[Fact]
 		public void RewardedAd_TheResultsEarnButtonShowsATestAdThatPaysOnCollectAndNothingOnSkip()
 		{
@@ -127,12 +151,40 @@ namespace Game.Tests
 			Start();
 			Play("tap ButtonCareer", "tap Rookie Rumble", "tap StartButton", "tap ButtonNext");
 
+			// The button pulses only when set to, one pulse however often it refreshes.
+			RewardedAdButton free = UnityEngine.Object.FindObjectOfType<RewardedAdButton>();
+			Vector3 scale = free.transform.localScale;
+			Play("wait 0.3");
+			Assert.Equal(scale, free.transform.localScale);
+			free.Pulsate = true;
+			free.enabled = false;
+			free.enabled = true;
+			free.enabled = false;
+			free.enabled = true;
+			Assert.Equal(1, Coroutines(free));
+
 			Play("tap ButtonFreeBoost", "tap Skip Ad");
 			Assert.Equal(0, Boosts());
 
 			Play("tap ButtonFreeBoost", "tap Collect reward");
 			Assert.Equal(1, Boosts());
 			Assert.Equal(0, PlayerProfile.Instance.Dollars);
+		}
+
+		// A Fuse rewarded video closed unfinished, shown again and completed pays once.
+		[Fact]
+		public void RewardedAd_AFuseVideoShownAgainAfterAnUnfinishedShowPaysOnce()
+		{
+			Start();
+			ShownFuseAd ad = new ShownFuseAd();
+			ad.Shown();
+			ad.Shown();
+			int dollars = PlayerProfile.Instance.Dollars;
+
+			Action<FuseMisc.RewardedInfo> completed = (Action<FuseMisc.RewardedInfo>)typeof(FuseSDK).GetField("RewardedAdCompletedWithObject", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			completed(new FuseMisc.RewardedInfo { RewardItem = "Coin", RewardAmount = 100 });
+
+			Assert.Equal(dollars + 100, PlayerProfile.Instance.Dollars);
 		}
 
 		[Fact]

@@ -476,6 +476,13 @@ namespace Game.Tests
 			Play("crash Duke Rex 20");
 			Assert.Contains("text TextDestructionPosition: 2", Show());
 			Assert.Equal(new[] { false, true }, hud.CarHealthIndicator.GetComponentsInChildren<SpriteRenderer>().Select(r => r.enabled));
+
+			// A message fades in from nothing.
+			MessageHudPart messages = ZalvaTor.Gui.Hud.HudManager.ActivateHudPart<MessageHudPart>();
+			messages.ShowMessage("Last two");
+			Assert.Equal(0f, messages.TextMedium.color.a);
+			Play("wait 0.1");
+			Assert.InRange(messages.TextMedium.color.a, 0.1f, 0.9f);
 		}
 
 		[Fact]

@@ -221,6 +221,27 @@ namespace Game.Tests
 			Assert.Equal(menusLeft, manager.MenuStack.Count);
 		}
 
+		// A menu that clears the stack is then alone on it, and no pause menu opens for an empty
+		// stack.
+		[Fact]
+		public void MenuThatClearsTheStackIsAloneOnIt()
+		{
+			Host.Reset();
+			PopupMenu popupPrefab = MenuPrefab<PopupMenu>();
+			popupPrefab.ClearMenuStack = true;
+			PauseMenu pausePrefab = BuildPauseMenu();
+			MenuManager manager = BuildGame(MenuPrefab<CutsceneControlMenu>(), popupPrefab, pausePrefab);
+			manager.PauseMenu = pausePrefab;
+
+			PopupMenu popup = manager.ActivateMenu<PopupMenu>();
+			Assert.Equal(new Menu[] { popup }, manager.MenuStack);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PauseMenu>());
+
+			manager.ActivateMenu<CutsceneControlMenu>();
+			Assert.Same(popup, manager.ActivateMenu<PopupMenu>());
+			Assert.Equal(new Menu[] { popup }, manager.MenuStack);
+		}
+
 		// Job 2: the pause menu opens over the game, mutes the audio and pauses; Resume closes it
 		// and restores both.
 		[Fact]

@@ -180,6 +180,10 @@ namespace Game.Tests
 			Assert.True(shopManager.IsBillingEnabled());
 			Assert.Equal("$0.99", box.TextPrice.text);
 
+			// Set again, here by the box's Start, the product is shown once.
+			Host.Frame();
+			Assert.Single(boxGo.GetComponentsInChildren<VirtualProduct>());
+
 			pack.Buy();
 
 			Assert.Equal(0, PlayerProfile.Instance.VCAmount);
