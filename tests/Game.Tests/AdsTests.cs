@@ -169,6 +169,11 @@ namespace Game.Tests
 			Play("tap ButtonFreeBoost", "tap Collect reward");
 			Assert.Equal(1, Boosts());
 			Assert.Equal(0, PlayerProfile.Instance.Dollars);
+
+			// A won boost is given back for nothing; the VC are the test ad's own.
+			Play("tap OkButton", "tap Button#1");
+			Assert.Equal(0, Boosts());
+			Assert.Equal(10, PlayerProfile.Instance.VCAmount);
 		}
 
 		// A Fuse rewarded video closed unfinished, shown again and completed pays once.

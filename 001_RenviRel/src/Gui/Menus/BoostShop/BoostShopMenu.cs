@@ -25,6 +25,12 @@ namespace RenviRel.Gui.Menus.BoostShop
         /// </summary>
         public const int BoostPrice = 10;
 
+        /// <summary>
+        /// PlayerPrefs key, followed by the boost's ID, set while a boost held was won by an ad
+        /// and so is given back for nothing.
+        /// </summary>
+        private const string ppKeyBoostWon = "BOOSTSHOP_WON_";
+
         public float SlotSpacing = 0.1f;
 
         /// <summary>
@@ -231,6 +237,7 @@ namespace RenviRel.Gui.Menus.BoostShop
             playerProfile.Save();
 
             // Add the boost and refresh the menu.
+            PlayerPrefs.DeleteKey(ppKeyBoostWon + boost.ID);
             AddBoost(boost);
         }
         
@@ -249,8 +256,8 @@ namespace RenviRel.Gui.Menus.BoostShop
             
             // Refund VC.
             PlayerProfile playerProfile = PlayerProfile.Instance;
-            // The refund is the BoostPrice that was charged.
-            playerProfile.VCAmount += BoostPrice;
+            // The refund is the BoostPrice that was charged, nothing for a boost won by an ad.
+            playerProfile.VCAmount += PlayerPrefs.GetInt(ppKeyBoostWon + display.CarBoost.ID) == 1 ? 0 : BoostPrice;
             playerProfile.Save();
             
             Refresh();
@@ -286,6 +293,7 @@ namespace RenviRel.Gui.Menus.BoostShop
             
             // Select the boost that we will unlock.
             CarBoost boostToUnlock = unlockableBoosts[Random.Range(0, unlockableBoosts.Count)];
+            PlayerPrefs.SetInt(ppKeyBoostWon + boostToUnlock.ID, 1);
             AddBoost(boostToUnlock);
             
             // Show a message dialog.
