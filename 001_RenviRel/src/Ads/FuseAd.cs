@@ -153,7 +153,7 @@ namespace RenviRel.Ads
 
             // The key is "sf_fuse_zone_" plus the placement ID, e.g. placement "shop" reads
             // "sf_fuse_zone_shop". It is empty when no zone is stored.
-            ZoneID = SfLibUserData.GetString("sf_fuse_zone_" + placementID, string.Empty);
+            ZoneID = SfLibUserData.GetString("sf_fuse_zone_" + placementID, emptyZoneID);
             Debug.Log(string.Format("Zone for FuseAd \"{0}\": {1}", PlacementID, ZoneID));
         }
 

@@ -299,7 +299,7 @@ namespace RenviRel.Gameplay.GameModes.Derby {
             Vector3 angularVel = car.rigidbody.angularVelocity;
 
             // Car must be stationary or have a very low velocity
-            bool hasVelocity = vel.magnitude < 1f && angularVel.magnitude < 1f;
+            bool isNearlyStill = vel.magnitude < 1f && angularVel.magnitude < 1f;
 
             // All wheels must not be touching the ground or wheel colliders must be removed
             bool wheelsTouchingGround = false;
@@ -319,8 +319,7 @@ namespace RenviRel.Gameplay.GameModes.Derby {
 
             // Flipped means nearly still and no intact wheel on the ground, which includes a car
             // whose wheels are all broken.
-            bool flipped = hasVelocity && !wheelsTouchingGround;
-            return flipped;
+            return isNearlyStill && !wheelsTouchingGround;
         }
 
         /// <summary>
@@ -508,7 +507,7 @@ namespace RenviRel.Gameplay.GameModes.Derby {
 
         protected virtual void OpenGameOverMenu() {
             MenuManager menuManager = Manager<MenuManager>.Instance;
-            EndPositionMenu endPositionMenu = menuManager.ActivateMenu<EndPositionMenu>();
+            menuManager.ActivateMenu<EndPositionMenu>();
         }
 
         #region Rewards

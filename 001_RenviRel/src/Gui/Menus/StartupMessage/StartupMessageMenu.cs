@@ -80,8 +80,8 @@ namespace RenviRel.Gui.Menus.StartupMessage
         private void TestToggleStyle()
         {
             // Switches between the two styles; used from the editor context menu.
-            int style = messageStyle == MessageStyle.Terms ? (int) MessageStyle.Update : (int) MessageStyle.Terms;
-            SetStyle((MessageStyle) style);
+            MessageStyle style = messageStyle == MessageStyle.Terms ? MessageStyle.Update : MessageStyle.Terms;
+            SetStyle(style);
         }
 
         /// <summary>
