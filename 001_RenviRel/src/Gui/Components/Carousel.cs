@@ -150,13 +150,13 @@ namespace RenviRel.Gui.Components
 			}
 			
 			// Next, reposition all indicators to center accordingly
-			Vector3 topLeftOffset = PageIndicatorsRoot.position - bounds.center;
+			Vector3 centeringOffset = PageIndicatorsRoot.position - bounds.center;
 			
 			for (var i = 0; i < indicators.Count; ++i)
 			{
 				var indicator = indicators[i];
 				var indicatorPosition = indicator.Transform.position;
-				indicatorPosition += topLeftOffset;
+				indicatorPosition += centeringOffset;
 				indicator.Transform.position = indicatorPosition;
 			}
 		}

@@ -64,13 +64,13 @@ namespace RenviRel.Management.Settings
         public int GetInt(string key)
         {
             var defaultValue = 0;
-            string str;
-            int num;
+            string defaultString;
+            int parsedDefault;
 
-            if (this.defaultSettings.TryGetValue(key, out str))
+            if (this.defaultSettings.TryGetValue(key, out defaultString))
             {
-                if (int.TryParse(str, out num))
-                    defaultValue = num;
+                if (int.TryParse(defaultString, out parsedDefault))
+                    defaultValue = parsedDefault;
             }
 
             return GetInt(key, defaultValue);
@@ -78,14 +78,14 @@ namespace RenviRel.Management.Settings
 
         public int GetInt(string key, int defaultValue)
         {
-            string str;
-            if (TryGetSetting(key, out str))
+            string value;
+            if (TryGetSetting(key, out value))
             {
                 int result;
-                if (int.TryParse(str, out result))
+                if (int.TryParse(value, out result))
                     return result;
                 // An unparsable stored value falls back to the default instead of throwing.
-                Debug.LogWarning("Could not parse setting value \"" + str + "\" for key \"" + key + "\".");
+                Debug.LogWarning("Could not parse setting value \"" + value + "\" for key \"" + key + "\".");
             }
 
             return defaultValue;

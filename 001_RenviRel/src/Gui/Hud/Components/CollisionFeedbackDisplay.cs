@@ -116,8 +116,8 @@ namespace RenviRel.Gui.Hud.Components
 		{
 			// Exits one unit above the start so the distance dead zone is crossed while the banner
 			// is already off screen.
-			var startPos = this.worldStartPosition + new Vector3(0, 1f, 0);
-			yield return this.derbyGameMode.StartCoroutine(this.LerpToPosition(startPos));
+			var exitPosition = this.worldStartPosition + new Vector3(0, 1f, 0);
+			yield return this.derbyGameMode.StartCoroutine(this.LerpToPosition(exitPosition));
 
 			this.currentMessage = null;
 			this.displayCoroutine = null;

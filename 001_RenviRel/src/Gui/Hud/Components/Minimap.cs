@@ -100,11 +100,11 @@ namespace RenviRel.Gui.Hud.Components
 		{
 			// With autodetect on and a ground present, bounds come from the ground; otherwise a
 			// box of LevelSize centred on the world origin is used.
-			var levelState = Manager<WorldManager>.Instance;
+			var worldManager = Manager<WorldManager>.Instance;
 			
-			if (AutodetectLevelSize && levelState.Ground != null)
+			if (AutodetectLevelSize && worldManager.Ground != null)
 			{
-				levelBounds = levelState.Ground.bounds;
+				levelBounds = worldManager.Ground.bounds;
 				LevelSize = levelBounds.size;
 			}
 			else

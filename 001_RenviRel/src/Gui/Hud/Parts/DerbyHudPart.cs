@@ -258,13 +258,13 @@ namespace RenviRel.Gui.Hud.Parts
 
 		void SetLapTimeAlpha(float alpha)
 		{
-			var c = TextLapTime.color;
-			c.a = alpha;
-			TextLapTime.color = c;
+			var textColor = TextLapTime.color;
+			textColor.a = alpha;
+			TextLapTime.color = textColor;
 
-			var c2 = SpriteRendererLapTime.color;
-			c2.a = alpha;
-			SpriteRendererLapTime.color = c2;
+			var spriteColor = SpriteRendererLapTime.color;
+			spriteColor.a = alpha;
+			SpriteRendererLapTime.color = spriteColor;
 		}
 
 		[ContextMenu("Test lap time pulsate")]

@@ -86,8 +86,7 @@ namespace RenviRel.Gui.Menus.BoostShop
             CreateBoostDisplays();
             CreateBoostSlotDisplays();
             
-            ButtonBack.OnClicked += delegate(GuiComponent GuiComponent) { Manager<MenuManager>.Instance.DeactivateMenu(); };
-            // The Back delegate's parameter shadows the GuiComponent type name but is not used.
+            ButtonBack.OnClicked += delegate(GuiComponent component) { Manager<MenuManager>.Instance.DeactivateMenu(); };
             ButtonStart.OnClicked += delegate { StartMission(); };
         }
         

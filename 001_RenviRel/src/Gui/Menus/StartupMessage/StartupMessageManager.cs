@@ -129,8 +129,8 @@ namespace RenviRel.Gui.Menus.StartupMessage
             MenuManager menuManager = MenuManager.Instance;
             // Deactivated before the scene load, so the startup menu does not carry into the next
             // scene.
-            Menu dummyActiveMenu = menuManager.ActiveMenu;
-            if (dummyActiveMenu != null)
+            Menu activeMenu = menuManager.ActiveMenu;
+            if (activeMenu != null)
                 menuManager.DeactivateMenu();
 
             // Disable this instance

@@ -477,8 +477,8 @@ namespace RenviRel.Gameplay.GameModes.Derby.Endless
 			if (HasFinished)
 			{
 				// Show game over menu
-				EndlessGameOverMenu menu2 = Manager<MenuManager>.Instance.ActivateMenu<EndlessGameOverMenu>();
-				menu2.Fill(Rewards, CurrentWave, scoreTracker.Score);
+				EndlessGameOverMenu gameOverMenu = Manager<MenuManager>.Instance.ActivateMenu<EndlessGameOverMenu>();
+				gameOverMenu.Fill(Rewards, CurrentWave, scoreTracker.Score);
 			}
 			else
 			{
