@@ -258,9 +258,9 @@ namespace ZalvaTor.Gui.Menus
             if( menuStack.Count > 0 )
                 DeactivateMenu();
 
-            foreach( var t in menuStack)
+            foreach( var menu in menuStack)
             {
-                t.OnUnstackedInternal();
+                menu.OnUnstackedInternal();
             }
 
             menuStack.Clear();
